@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LeaderboardManager : MonoBehaviour
+{
+	public ProfileManager profileManager;
+
+	void Start()
+	{
+		profileManager.DisplayLeaderboard();
+	}
+}

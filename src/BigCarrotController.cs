@@ -74,7 +74,7 @@ public class BigCarrotController : Carrot
         target.z = WorldManager.Instance.terrainContainer.transform.position.z;
         Vector3 positionInScreenSpace = Camera.main.WorldToScreenPoint(smallCarrotParticles[particleIndex].position);
         // Stops within 25 units of the counter on screen; the comparison uses squared distance.
-        while (!MathUtils.Are2DPointsAlmostEqual(positionInScreenSpace, target, 25.0f, useSqrMagnitude: true))
+        while (!MathUtils.Are2DPointsAlmostEqual(positionInScreenSpace, target, 25.0f, useSquaredDistance: true))
         {
             positionInScreenSpace = Camera.main.WorldToScreenPoint(smallCarrotParticles[particleIndex].position);
             // Moves a fixed fraction of the remaining distance each fixed step, easing in as it

@@ -345,9 +345,9 @@ public class BingoUIController : MonoBehaviour, IUIController {
     /// </summary>
     public void OnExited() {
         if (WasShownFromMainMenu) {
-            UIManager.Instance.ShowMainMenuUI(animateButton: true);
+            UIManager.Instance.ShowMainMenuUI(slide: true);
         } else {
-            UIManager.Instance.ShowGameOverUI(animateHighscoreBanner: GameManager.Instance.isNewHighscore, immediately: false);
+            UIManager.Instance.ShowGameOverUI(isNewHighscore: GameManager.Instance.isNewHighscore, hideOtherImmediately: false);
         }
     }
 }

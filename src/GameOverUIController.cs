@@ -69,6 +69,17 @@ public class GameOverUIController : MonoBehaviour, IUIController {
         animator.ResetTrigger("Hide");
     }
 
+	/// <summary>
+	/// The name typed here keeps that player's best: the round's score goes to the profile.
+	/// </summary>
+	public void OnProfileSubmitted()
+	{
+		profileManager.SetProfile();
+		profileManager.SetCurrentPlayerScore(GameManager.Instance.player.Score);
+		profileManager.DisplayGameOver();
+		profileManager.DisplayLeaderboard();
+	}
+
 	public void OnBingoButtonClicked()
 	{
 		UIManager.Instance.ShowBingoUI(true);

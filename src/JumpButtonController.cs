@@ -12,9 +12,11 @@ public class JumpButtonController : MonoBehaviour, IPointerDownHandler, IPointer
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
+		player.OnJumpButtonPressed();
 	}
 
 	public void OnPointerUp(PointerEventData eventData)
 	{
+		player.OnJumpButtonReleased();
 	}
 }

@@ -237,7 +237,7 @@ public class PlayerDataManager : MonoBehaviour
 
     public bool GetBunnyOwnership (BunniesManager.BunnyId bunnyId) {
         // The default bunny is always owned, whatever is stored.
-        if (bunnyId == BunniesManager.BunnyId.DEFAULT) {
+        if (bunnyId == BunniesManager.BunnyId.FATBUNNY) {
             return true;
         }
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.UtilityClasses;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Advertisements;

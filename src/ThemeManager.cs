@@ -692,6 +692,10 @@ public class ThemeManager : MonoBehaviour {
 		bunniesToThemesDictionary.Add(BunniesManager.BunnyId.CLOWNBUNNY, ThemeKey.CARNIVAL);
 		bunniesToThemesDictionary.Add(BunniesManager.BunnyId.SIRBUNNY, ThemeKey.Jungle);
 
+		bunniesToThemesDictionary.Add(BunniesManager.BunnyId.SHADOWBUNNY, ThemeKey.MIDNIGHT);
+		bunniesToThemesDictionary.Add(BunniesManager.BunnyId.FAKEBUNNY, ThemeKey.DEFAULT);
+		bunniesToThemesDictionary.Add(BunniesManager.BunnyId.ELRATIXBUNNY, ThemeKey.Espresso);
+
 
 
 	}
@@ -822,7 +826,7 @@ public class ThemeManager : MonoBehaviour {
 			// The carrot base is found by its exact child name; renaming that child in the prefab
 			// makes Find return null and this line throw.
 			if (mountain.BigCarrot != null)
-				mountain.BigCarrot.transform.Find("CarrotBase (1)").GetComponent<SpriteRenderer>().color = _colorScheme.TerrainSecondColor;
+				mountain.BigCarrot.transform.Find("Base").GetComponent<SpriteRenderer>().color = _colorScheme.TerrainSecondColor;
 
 			foreach (GameObject prop in mountain.Props)
 				prop.GetComponent<SpriteRenderer>().sprite = currentThemeInGameProp;

@@ -25,10 +25,12 @@ public class TutorialUIController : MonoBehaviour, IUIController
             switch (value)
             {
                 case TutorialState.IDLE:
+                    releaseIndicator.gameObject.SetActive(false);
                     break;
                 case TutorialState.HOLDING:
                     break;
                 case TutorialState.TIMETORELEASE:
+                    releaseIndicator.gameObject.SetActive(true);
                     break;
                 case TutorialState.FINISHED:
                     break;

@@ -55,7 +55,7 @@ public class UnityAutoTuneManager : MonoBehaviour
     {
         // Each cast throws if a key is absent or its value is not a boxed int.
         carrotParticleSystemRate = (int)settings["carrotPSRate"];
-        numVertsOnCorners = (int)settings["numVertsOnCorners"];
+        numVertsOnCorners = (int)settings["numVerticesOnCorners"];
         waterfallFoamParticleSystemRate = (int)settings["foamPSRate"];
         outlineShaderDirections = (int)settings["outlineShaderDirections"];
     }

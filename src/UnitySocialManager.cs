@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnitySocial;
 using UnitySocial.Entities;
-using UnitySocial.Services;
 
 public class UnitySocialManager : MonoBehaviour
 {

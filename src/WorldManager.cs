@@ -433,8 +433,12 @@ public class WorldManager : MonoBehaviour
             if (potentialCheckpointForThisMountain > checkpoint)
             {
                 PlayerDataManager.Instance.Checkpoint = potentialCheckpointForThisMountain;
-                CurrentMountainInPlay.FlagPole.gameObject.SetActive(true);
-                CurrentMountainInPlay.FlagPole.Unfurl(true);
+                // Only normal mountains plant a flag pole; a hill has none.
+                if (CurrentMountainInPlay.FlagPole != null)
+                {
+                    CurrentMountainInPlay.FlagPole.gameObject.SetActive(true);
+                    CurrentMountainInPlay.FlagPole.Unfurl(true);
+                }
             }
 
         }

@@ -255,6 +255,8 @@ namespace UnitySocial.Ghost
 					streamableEvent.index = streamableEvent.events.Count;
 					numFinishedEvents++;
 				}
+
+				m_StreamableEvents[m_StreamableEventsKeys[i]] = streamableEvent;
 			}
 
 			var allEventsPlayed = (numFinishedEvents == m_StreamableEvents.Count);

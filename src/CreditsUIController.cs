@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class CreditsUIController : MonoBehaviour, IUIController
+{
+    public Animator animator;
+    public RectTransform inputBlocker;
+
+    public void Show()
+    {
+        gameObject.SetActive(true);
+
+        ResetTriggers();
+        animator.SetTrigger("Show");
+    }
+
+    public void Hide(bool immediately = false)
+    {
+        if (!gameObject.activeSelf)
+        {
+            return;
+        }
+
+        if (immediately)
+        {
+            Disable();
+        }
+        else
+        {
+            ResetTriggers();
+            animator.SetTrigger("Hide");
+        }
+    }
+
+    public void EnableInput()
+    {
+        inputBlocker.gameObject.SetActive(false);
+    }
+
+    public void DisableInput()
+    {
+        inputBlocker.gameObject.SetActive(true);
+    }
+
+    public void Disable()
+    {
+        gameObject.SetActive(false);
+    }
+
+    private void ResetTriggers()
+    {
+        animator.ResetTrigger("Idle");
+        animator.ResetTrigger("Show");
+        animator.ResetTrigger("Hide");
+    }
+}

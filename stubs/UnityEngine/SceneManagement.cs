@@ -1,0 +1,17 @@
+// Stand-in for Unity's scene loading: the scenes are registered by the host in build order; a load takes
+// place at the end of the frame, destroying every object not kept with DontDestroyOnLoad.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName) { Engine.RequestSceneLoad(Engine.SceneIndex(sceneName)); }
+        public static void LoadScene(int sceneBuildIndex) { Engine.RequestSceneLoad(sceneBuildIndex); }
+        public static Scene GetActiveScene() { return new Scene { name = Engine.SceneName(Engine.ActiveScene), buildIndex = Engine.ActiveScene }; }
+    }
+}

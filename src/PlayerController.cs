@@ -29,7 +29,7 @@ public class PlayerController : MonoBehaviour
     /// <summary>
     /// The tutorial's jump must land this far onto the next mountain's platform.
     /// </summary>
-    private const float TUTORIAL_LANDING_MARGIN = 0.5f;
+    private const float TUTORIAL_LANDING_MARGIN = 1f;
 
     [Header("Jump")]
     public Vector2 BASE_JUMP_VELOCITY = new Vector2(5f, 10f);
@@ -384,7 +384,8 @@ public class PlayerController : MonoBehaviour
     private GameObject TraceTrajectory(Vector2 velocity)
     {
         trajectoryPoints.Clear();
-        float feet = HEIGHT_ABOVE_PLATFORM - Mountain.DEFAULT_PLATFORM_WIDTH * 0.5f;
+        // From just above the feet, so the platform the bunny stands on is not taken for the landing.
+        float feet = HEIGHT_ABOVE_PLATFORM - Mountain.DEFAULT_PLATFORM_WIDTH * 0.5f - 0.05f;
         Vector2 start = (Vector2)transform.position + Vector2.down * feet;
         Vector2 previous = start;
         trajectoryPoints.Add(previous);

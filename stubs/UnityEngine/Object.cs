@@ -139,6 +139,14 @@ namespace UnityEngine
             return default(T);
         }
 
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (Component c in m_Components)
+                if (c is T found && !c.m_Destroyed) list.Add(found);
+            return list.ToArray();
+        }
+
         public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy) return default(T);

@@ -231,15 +231,12 @@ namespace Host
                 position.x, position.y, state, player.Score, UIManager.Instance.inGameUI.multiplierText.text,
                 UIManager.Instance.inGameUI.carrotsText.text, PlayerDataManager.Instance.Checkpoint));
 
-            var ahead = new List<string>();
-            foreach (Mountain mountain in WorldManager.Instance.Mountains)
-                foreach (GameObject platform in mountain.Platforms)
-                {
-                    if (ahead.Count == 4 || !platform.activeInHierarchy || !platform.CompareTag("FlatTerrain")) continue;
-                    Vector3 left = Mountain.GetCornerOfPlatform(platform, PlatformCorner.UpperLeft);
-                    Vector3 right = Mountain.GetCornerOfPlatform(platform, PlatformCorner.UpperRight);
-                    if (left.x > position.x) ahead.Add(string.Format(CultureInfo.InvariantCulture, "{0:F1}..{1:F1} at y {2:F1}", left.x, right.x, left.y));
-                }
+            // Recycled mountains still list the pooled platforms a newer mountain took over: each once, by x.
+            var ahead = WorldManager.Instance.Mountains.SelectMany(m => m.Platforms).Distinct()
+                .Where(p => p.activeInHierarchy && p.CompareTag("FlatTerrain"))
+                .Select(p => (left: Mountain.GetCornerOfPlatform(p, PlatformCorner.UpperLeft), right: Mountain.GetCornerOfPlatform(p, PlatformCorner.UpperRight)))
+                .Where(p => p.left.x > position.x).OrderBy(p => p.left.x).Take(4)
+                .Select(p => string.Format(CultureInfo.InvariantCulture, "{0:F1}..{1:F1} at y {2:F1}", p.left.x, p.right.x, p.left.y)).ToList();
             text.AppendLine("next flat platforms: " + (ahead.Count == 0 ? "none yet" : string.Join(" | ", ahead)));
 
             if (player.TrajectoryPoints.Count > 0)

@@ -1,0 +1,52 @@
+// Drives the game through the host as a user does, from a data folder of its own.
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    sealed class Play : IDisposable
+    {
+        public readonly string Data;
+        readonly StringWriter output = new StringWriter();
+        GameHost host;
+
+        public Play(string data = null, bool development = false)
+        {
+            Data = data ?? Path.Combine(Path.GetTempPath(), "bunny-tests", Guid.NewGuid().ToString("N"));
+            UnitySocialManager.IsTopMyHopChallengeActive = false;
+            UnitySocialManager.IsCarrotHoarderChallengeActive = false;
+            UnitySocialManager.IsRottenCarrotsChallengeActive = false;
+            host = new GameHost(output);
+            host.Launch(Data, development);
+        }
+
+        public string Output { get { return output.ToString(); } }
+
+        // Runs the commands and returns what they printed.
+        public string Do(params string[] commands)
+        {
+            int start = output.GetStringBuilder().Length;
+            foreach (string command in commands) host.Execute(command);
+            return output.ToString().Substring(start);
+        }
+
+        // Quits and launches again on the same data, as a second run of the program.
+        public void Restart()
+        {
+            host.Execute("quit");
+            host.Dispose();
+            host = new GameHost(output);
+            host.Launch(Data, false);
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+        }
+    }
+}

@@ -48,5 +48,19 @@ namespace Tests
         {
             host.Dispose();
         }
+
+        // Past the engine's splash into the main scene.
+        public string Launched()
+        {
+            return Do("run 3");
+        }
+
+        // Holds until the tutorial says release, then lets go and lets the bunny land.
+        public void PassTutorial()
+        {
+            Do("press");
+            for (int i = 0; i < 40 && !UIManager.Instance.tutorialUI.releaseIndicator.gameObject.activeInHierarchy; i++) Do("run 0.1");
+            Do("release", "run 2");
+        }
     }
 }

@@ -210,15 +210,22 @@ namespace Host
             foreach (Transform child in parent)
             {
                 if (!child.gameObject.activeSelf) continue;
-                string name = child.name.Replace("(Clone)", "");
-                string childPath = child.name == "Content" ? path : path + name;
+                // A bingo tile's face is a copy of a tile prefab under its "Content".
+                if (child.name == "Content")
+                {
+                    Describe(child, path, text, buttons);
+                    continue;
+                }
+                string childPath = path + child.name.Replace("(Clone)", "");
                 Text label = child.GetComponent<Text>();
                 Image image = child.GetComponent<Image>();
                 Button button = child.GetComponent<Button>();
+                InputField field = child.GetComponent<InputField>();
                 if (label != null && label.text.Length > 0) text.AppendLine("  " + childPath + ": " + label.text);
+                if (field != null) text.AppendLine("  " + childPath + " (input field): \"" + field.text + "\"");
                 if (button != null && button.interactable) buttons.Add("[" + child.name + "]");
                 else if (image != null && image.sprite != null) text.AppendLine("  " + childPath + " <" + image.sprite.name + ">");
-                Describe(child, childPath.Length == 0 ? "" : childPath + "/", text, buttons);
+                Describe(child, childPath + "/", text, buttons);
             }
         }
 

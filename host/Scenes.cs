@@ -356,6 +356,7 @@ namespace Host
                 menu.animator = ScreenAnimator(screen,
                     Clip("ShowSlide", (0.25f, "EnableInput")),
                     Clip("HideSlide", (0f, "DisableInput"), (0.25f, "Disable")),
+                    Clip("ShowPopup"),
                     Clip("HidePopup", (0.25f, "DisablePopups")));
                 menu.inputBlocker = Rect("InputBlocker", screen.transform, false);
                 menu.carrotsText = Label("CarrotsText", screen.transform, "0");
@@ -418,7 +419,7 @@ namespace Host
             {
                 GameObject screen = UI("InGame", canvas, typeof(InGameUIController));
                 InGameUIController inGame = screen.GetComponent<InGameUIController>();
-                inGame.animator = ScreenAnimator(screen, Clip("HidePopup", (0.25f, "DisablePopups")));
+                inGame.animator = ScreenAnimator(screen, Clip("ShowPopup"), Clip("HidePopup", (0.25f, "DisablePopups")));
                 inGame.inputBlocker = Rect("InputBlocker", screen.transform, false);
                 inGame.scoreContainer = UI("ScoreContainer", screen.transform);
                 inGame.scoreText = Label("ScoreText", inGame.scoreContainer.transform, "0");
@@ -545,7 +546,6 @@ namespace Host
             {
                 GameObject prefab = Prefab(name, typeof(RectTransform), typeof(BingoUITileSetter));
                 BingoUITileSetter setter = prefab.GetComponent<BingoUITileSetter>();
-                Label("Condition", Rect("Kind", prefab.transform), name.Replace("Bingo", "").Replace("Tile", "").ToUpperInvariant());
                 if (hasText) Set(setter, "text", Label("Value", prefab.transform));
                 if (hasImage) Set(setter, "image", Picture("Bunny", prefab.transform));
                 return prefab;
@@ -578,7 +578,7 @@ namespace Host
             {
                 GameObject screen = UI("Shop", canvas, typeof(ShopUIController));
                 ShopUIController shop = screen.GetComponent<ShopUIController>();
-                shop.animator = ScreenAnimator(screen, Clip("HidePopup", (0.25f, "DisablePopups")));
+                shop.animator = ScreenAnimator(screen, Clip("ShowPopup"), Clip("HidePopup", (0.25f, "DisablePopups")));
                 shop.inputBlocker = Rect("InputBlocker", screen.transform, false);
                 shop.carrotsText = Label("CarrotsText", screen.transform);
                 shop.carrotIcon = Animator(UI("CarrotIcon", screen.transform));

@@ -23,6 +23,11 @@ public class PlayerController : MonoBehaviour
     private const float MAX_CHARGE = 4f;
     private const float CHARGE_PER_SECOND = 1.5f;
 
+    /// <summary>
+    /// Slower than this into a slope, the bunny slides down it instead of bouncing back.
+    /// </summary>
+    private const float MIN_BOUNCE_SPEED = 2f;
+
     private const float TRAJECTORY_TIME_STEP = 0.05f;
     private const float TRAJECTORY_DURATION = 3f;
 
@@ -32,7 +37,7 @@ public class PlayerController : MonoBehaviour
     private const float TUTORIAL_LANDING_MARGIN = 1f;
 
     [Header("Jump")]
-    public Vector2 BASE_JUMP_VELOCITY = new Vector2(5f, 10f);
+    public Vector2 BASE_JUMP_VELOCITY = new Vector2(4f, 12f);
 
     [HideInInspector] public bool isControllable;
     [HideInInspector] public int timesRevived;
@@ -260,21 +265,31 @@ public class PlayerController : MonoBehaviour
         }
 
         GameObject platform = collision.gameObject;
-        if (platform.CompareTag("FlatTerrain") && collision.contacts[0].normal.y > 0.5f)
+        Vector2 normal = collision.contacts[0].normal;
+        Vector2 velocity = collision.relativeVelocity;
+        if (platform.CompareTag("FlatTerrain") && normal.y > 0.5f)
         {
-            Land(platform, collision.relativeVelocity.magnitude);
+            Land(platform, velocity.magnitude);
         }
-        else if (platform.CompareTag("SlopedTerrain"))
+        else if (platform.CompareTag("SlopedTerrain") && !isGrounded && Vector2.Dot(velocity, normal) < -MIN_BOUNCE_SPEED)
         {
-            // The slope sends the bunny back the way it came, knocked flat until it lands.
-            Vector2 normal = collision.contacts[0].normal;
-            Vector2 velocity = collision.relativeVelocity;
-            body.velocity = (velocity - 2f * Vector2.Dot(velocity, normal) * normal) * GameManager.Instance.slopeMaterial.bounciness;
+            // The slope knocks the bunny back the way it came, flat until it lands; a slower touch only
+            // slides it down.
+            body.velocity = new Vector2(-Mathf.Abs(velocity.x), Mathf.Abs(velocity.y)) * GameManager.Instance.slopeMaterial.bounciness;
             isGrounded = false;
             isSmacked = true;
             SelectedBunny.Smack();
             SfxManager.Instance.PlaySfx(SfxManager.SfxAudioId.SMACK);
             SfxManager.Instance.PlaySfx(SfxManager.SfxAudioId.BOUNCEBACK);
+        }
+    }
+
+    void OnCollisionStay2D(Collision2D collision)
+    {
+        // A landing that began on a platform's edge counts once the bunny rests on its top.
+        if (!Lost && !isGrounded && body.velocity.y <= 0f && collision.gameObject.CompareTag("FlatTerrain") && collision.contacts[0].normal.y > 0.5f)
+        {
+            Land(collision.gameObject, collision.relativeVelocity.magnitude);
         }
     }
 

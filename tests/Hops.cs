@@ -26,14 +26,41 @@ namespace Tests
             return HoldFor(new Vector2(top.x, top.y + 0.721f));
         }
 
+        // Onto the next mountain's first platform; when it is not generated yet, where it will start.
+        public static string HoldOntoNextMountain()
+        {
+            WorldManager world = WorldManager.Instance;
+            if (world.Mountains.Count > world.ArrayIndexOfCurrentMountainInPlay + 1)
+                return HoldOnto(world.Mountains[world.ArrayIndexOfCurrentMountainInPlay + 1].StartingPlatform);
+            Vector3 anchor = world.CurrentMountainInPlay.RightAnchor;
+            return HoldFor(new Vector2(anchor.x + 7f, anchor.y + 0.721f));
+        }
+
+        // Short of the next mountain, into the waterfall before it.
+        public static string HoldIntoWaterfall()
+        {
+            Vector3 end = WorldManager.Instance.CurrentMountainInPlay.RightAnchor;
+            return HoldFor(new Vector2(end.x + 2.2f, end.y - 1f));
+        }
+
+        // Hops from flat to flat until the bunny stands on its mountain's last platform.
+        public static void HopToEndOfMountain(Play play)
+        {
+            Mountain mountain = WorldManager.Instance.CurrentMountainInPlay;
+            for (int hop = 0; hop < 60 && !PlayerController.instance.Lost && WorldManager.Instance.CurrentMountainInPlay == mountain &&
+                   PlayerController.instance.Transform.position.x < Mountain.GetCornerOfPlatform(mountain.EndingPlatform, PlatformCorner.UpperLeft).x; hop++)
+                play.Do(HoldOnto(FlatAhead()[0]), "run 2.5");
+        }
+
         // The flat platforms ahead of the bunny, nearest first.
         public static List<GameObject> FlatAhead()
         {
             var ahead = new List<GameObject>();
+            // Recycled mountains still list the pooled platforms newer ones took over.
             float x = PlayerController.instance.Transform.position.x;
             foreach (Mountain mountain in WorldManager.Instance.Mountains)
                 foreach (GameObject platform in mountain.Platforms)
-                    if (platform.activeInHierarchy && platform.CompareTag("FlatTerrain") &&
+                    if (platform.activeInHierarchy && platform.CompareTag("FlatTerrain") && !ahead.Contains(platform) &&
                         Mountain.GetCornerOfPlatform(platform, PlatformCorner.UpperLeft).x > x)
                         ahead.Add(platform);
             ahead.Sort((a, b) => a.transform.position.x.CompareTo(b.transform.position.x));

@@ -52,7 +52,18 @@ namespace Tests
         // Past the engine's splash into the main scene.
         public string Launched()
         {
-            return Do("run 3");
+            return Do("run 4");
+        }
+
+        // A second launch on data where the tutorial is done: the main menu.
+        public static Play AtMenu(bool development = false)
+        {
+            var play = new Play(null, development);
+            play.Launched();
+            play.PassTutorial();
+            play.Restart();
+            play.Launched();
+            return play;
         }
 
         // Holds until the tutorial says release, then lets go and lets the bunny land.

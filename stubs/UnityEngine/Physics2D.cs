@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics, plain and small: oriented box colliders, dynamic and kinematic bodies
 // under gravity, bodies pushed out of solid colliders (the normal part of the velocity reflected by the
-// bounciness, the tangential part slowed by friction), collision and trigger messages to both objects,
+// bounciness, the tangential part slowed by friction), collision (enter, stay, exit) and trigger messages
+// to both objects,
 // and ray casts. Enough for a few moving bodies among many still boxes.
 using System;
 using System.Collections.Generic;
@@ -213,7 +214,7 @@ namespace UnityEngine
             s_Touching = touching;
             s_Overlapping = overlapping;
             foreach (var pair in touching)
-                if (!previousTouching.ContainsKey(pair.Key)) SendCollision("OnCollisionEnter2D", pair.Key, pair.Value);
+                SendCollision(previousTouching.ContainsKey(pair.Key) ? "OnCollisionStay2D" : "OnCollisionEnter2D", pair.Key, pair.Value);
             foreach (var pair in previousTouching)
                 if (!touching.ContainsKey(pair.Key)) SendCollision("OnCollisionExit2D", pair.Key, pair.Value);
             foreach (var pair in overlapping)

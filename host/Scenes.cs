@@ -135,7 +135,7 @@ namespace Host
                 }
                 background.backgroundMountains = mountains;
                 GameObject targets = Obj("JumpTargets", manager.transform);
-                var points = new[] { new Vector3(-6f, 1f), new Vector3(-3f, 3f), new Vector3(0f, 5f), new Vector3(3f, 3f), new Vector3(6f, 1f) };
+                var points = new[] { new Vector3(-2f, 0.5f), new Vector3(0f, 1.2f), new Vector3(2f, 0.5f) };
                 background.jumpTargetTransforms = Array.ConvertAll(points, p => Obj("Target", targets.transform, p).transform);
                 GameObject bunnyPrefab = Prefab("BackgroundBunny", typeof(SpriteRenderer), typeof(BackgroundBunny));
                 bunnyPrefab.GetComponent<SpriteRenderer>().sprite = Art("BackgroundBunny", 0.4f, 0.5f);

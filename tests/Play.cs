@@ -66,6 +66,22 @@ namespace Tests
             return play;
         }
 
+        // After a death that ends the round: waits out the bingo stamps, if any, back to the game-over screen.
+        public void ToGameOver()
+        {
+            Do("run 2");
+            for (int i = 0; i < 20 && UIManager.Instance.bingoUI.gameObject.activeSelf && !UIManager.Instance.bingoUI.backButton.activeInHierarchy; i++) Do("run 1");
+            if (UIManager.Instance.bingoUI.gameObject.activeSelf) Do("click BingoBackButton", "run 1");
+        }
+
+        // Onto the next mountain, along it to its last platform and off it into the waterfall.
+        public void DrownPastTheFirstMountain()
+        {
+            Do(Hops.HoldOntoNextMountain(), "run 2.5");
+            Hops.HopToEndOfMountain(this);
+            Do(Hops.HoldIntoWaterfall(), "run 2.5");
+        }
+
         // Holds until the tutorial says release, then lets go and lets the bunny land.
         public void PassTutorial()
         {

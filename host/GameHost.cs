@@ -53,6 +53,20 @@ namespace Host
         // Carries out one command line; false once the program is to end.
         public bool Execute(string line)
         {
+            try
+            {
+                return Command(line);
+            }
+            catch (Exception e)
+            {
+                // As in Unity, a script's exception in a handler is logged and the game goes on.
+                Debug.LogException(e);
+                return true;
+            }
+        }
+
+        bool Command(string line)
+        {
             line = line.Trim();
             if (line.Length == 0) return true;
             int space = line.IndexOf(' ');

@@ -669,7 +669,7 @@ namespace Host
                 card.nameText = Label("Name", button.transform);
                 card.priceBox = Rect("PriceBox", button.transform);
                 card.priceText = Label("Price", card.priceBox);
-                card.carrotIcon = Picture("CarrotIcon", card.priceBox, Art("CarrotIcon"));
+                card.carrotIcon = Picture("CarrotIcon", card.priceBox);
                 card.platformBox = Rect("Owned", button.transform);
                 Label("OwnedText", card.platformBox, "OWNED");
                 return card;

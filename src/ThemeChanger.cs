@@ -76,9 +76,10 @@ public class ThemeChanger : MonoBehaviour
             }
         }
 
-        // The starting platform keeps its own meshes and needs the same five-layer recolour.
+        // The starting platform keeps its own meshes and needs the same five-layer recolour; a world
+        // that starts on a hill has none.
         List<Mesh> startingPlatformMeshes = TerrainIllustrator.Instance.StartingPlatformMeshes;
-        for (int i = 0; i < colorOrder.Count; i++)
+        for (int i = 0; startingPlatformMeshes != null && i < colorOrder.Count; i++)
         {
             Color[] colors = startingPlatformMeshes[i].colors;
             for (int j = 0; j < colors.Length; j++)

@@ -865,8 +865,8 @@ public class ThemeManager : MonoBehaviour {
 
 		List<Mesh> platformMeshes = TerrainIllustrator.Instance.StartingPlatformMeshes;
 		// The starting platform meshes follow the same five-band order as the mountain meshes and
-		// need at least five entries too.
-		for(int color = 0; color < themeColors.Count; color++) {
+		// need at least five entries too; a world that starts on a hill has none.
+		for(int color = 0; platformMeshes != null && color < themeColors.Count; color++) {
 			Color [] colors = platformMeshes[color].colors;
 			for (int index = 0; index < colors.Length; index++) {
 				colors[index] = themeColors[color];

@@ -62,9 +62,9 @@ public class TrailerSceneManager : MonoBehaviour
             }
         }
         // Uses the same index-to-color mapping as the mountains, so it also needs at least five
-        // meshes.
+        // meshes; a world that starts on a hill has none.
         List<Mesh> startingPlatformMeshes = TerrainIllustrator.Instance.StartingPlatformMeshes;
-        for (int i = 0; i < colors.Count; i++)
+        for (int i = 0; startingPlatformMeshes != null && i < colors.Count; i++)
         {
             Color[] meshColors = startingPlatformMeshes[i].colors;
             for (int j = 0; j < meshColors.Length; j++)

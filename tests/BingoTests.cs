@@ -79,7 +79,6 @@ namespace Tests
                 play.Launched();
                 BingoTile[] loaded = BingoSystemController.instance.CurrentCard.Tiles;
                 for (int i = 0; i < 9; i++) Assert.True(saved[i] == loaded[i]);
-                Assert.Equal(0, Headless.Player.ErrorCount);
             }
         }
 
@@ -94,6 +93,7 @@ namespace Tests
                 using (var file = File.Create(Path.Combine(play.Data, "bingo.txt")))
                     new BinaryFormatter().Serialize(file, new System.Collections.ArrayList { "not a card" });
                 play.Restart();
+                play.ExpectErrors = true;
                 Assert.Contains("Unexpected type in bingo save: System.Collections.ArrayList", play.Launched());
             }
         }

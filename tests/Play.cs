@@ -44,9 +44,14 @@ namespace Tests
             host.Launch(Data, false);
         }
 
+        // Set by a test that makes the game log an error on purpose.
+        public bool ExpectErrors;
+
         public void Dispose()
         {
             host.Dispose();
+            if (Headless.Player.ErrorCount > 0 && !ExpectErrors)
+                throw new InvalidOperationException("the game logged errors:\n" + Output);
         }
 
         // Past the engine's splash into the main scene.

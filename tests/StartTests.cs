@@ -26,7 +26,6 @@ namespace Tests
                 Assert.True(UIManager.Instance.mainMenuUI.gameObject.activeSelf);
                 Assert.False(GameManager.Instance.IsTutorialActive);
                 Assert.Equal(carrots.ToString(), UIManager.Instance.mainMenuUI.carrotsText.text);
-                Assert.Equal(0, Headless.Player.ErrorCount);
             }
         }
 

@@ -147,7 +147,7 @@ namespace Host
             {
                 GameObject go = Obj("ThemeManager", null, typeof(ThemeManager));
                 ThemeManager theme = go.GetComponent<ThemeManager>();
-                theme.themeToLoad = ThemeManager.ThemeKey.RANDOM;
+                theme.themeToLoad = ThemeManager.ThemeKey.DEFAULT;
                 GameObject sky = Obj("Sky", null, new Vector3(0f, 0f, 50f), typeof(MeshRenderer));
                 theme.skyMeshRenderers = new[] { sky.GetComponent<MeshRenderer>() };
                 theme.farMountainSpriteRenderers = Array.ConvertAll(background.backgroundMountains, m => m.GetComponent<SpriteRenderer>());
@@ -703,7 +703,7 @@ namespace Host
                 Button("ResetHighscoreButton", panel, game.ResetHighscore);
                 Button("ReloadLevelButton", panel, game.ReloadLevel);
                 DebugUIManager debug = UI("DebugUIManager", panel, typeof(DebugUIManager)).GetComponent<DebugUIManager>();
-                debug.debugText = Label("DebugText", debug.transform, ">");
+                debug.debugText = Label("DebugText", debug.transform);
                 Button("ClearDebugTextButton", panel, debug.Clear);
                 TrailerSceneManager trailer = Obj("TrailerSceneManager", null, typeof(TrailerSceneManager)).GetComponent<TrailerSceneManager>();
                 Button("TrailerBunnyButton", panel, trailer.ToggleBunny);

@@ -97,5 +97,82 @@ namespace Tests
                 Assert.Contains("Unexpected type in bingo save: System.Collections.ArrayList", play.Launched());
             }
         }
+
+        [Fact]
+        public void AtGameOverMetTilesAreStampedOneByOneAndAFullLineWinsItsRewardAndANewCard()
+        {
+            using (Play play = Play.AtMenu())
+            {
+                BingoCard card = BingoSystemController.instance.CurrentCard;
+                for (int i = 0; i < 9; i++) card.Tiles[i] = i < 3 ? new BingoTile(null, BingoCondition.Mountain, 1) : Points(100000);
+
+                play.Do("click PlayButton", "run 2");
+                play.Do(Hops.HoldIntoWaterfall());
+                BingoUIController bingo = UIManager.Instance.bingoUI;
+                for (int i = 0; i < 40 && !bingo.gameObject.activeSelf; i++) play.Do("run 0.05");
+                Assert.True(bingo.gameObject.activeSelf);
+                Assert.False(bingo.backButton.activeSelf);
+                int carrots = PlayerDataManager.Instance.Carrots;
+
+                System.Func<int, bool> stamped = tile => bingo.tiles[tile].transform.Find("StampRing").gameObject.activeSelf;
+                play.Do("run 1.8");
+                Assert.True(stamped(0) && !stamped(1));
+                play.Do("run 1");
+                Assert.True(stamped(1) && !stamped(2));
+                play.Do("run 1");
+                Assert.True(stamped(2));
+                Assert.True(card.IsCompleted);
+                Assert.Equal(new[] { 0, 1, 2 }, card.WinningCombination);
+
+                play.Do("run 1.2");
+                if (card.Reward is BingoCarrotReward carrotReward)
+                    Assert.Equal(carrots + carrotReward.Value, PlayerDataManager.Instance.Carrots);
+                else
+                    Assert.True(PlayerDataManager.Instance.GetBunnyOwnership(((BingoSkinReward)card.Reward).SkinId));
+
+                play.Do("run 3");
+                BingoCard next = BingoSystemController.instance.CurrentCard;
+                Assert.NotSame(card, next);
+                Assert.DoesNotContain(next.Tiles, tile => tile.IsCompleted);
+                Assert.True(bingo.backButton.activeSelf);
+                Assert.All(bingo.tiles, tile => Assert.False(tile.transform.Find("StampRing").gameObject.activeSelf));
+                play.Do("click BingoBackButton", "run 1");
+                Assert.True(UIManager.Instance.gameOverUI.gameObject.activeSelf);
+
+                play.Restart();
+                play.Launched();
+                for (int i = 0; i < 9; i++) Assert.True(next.Tiles[i] == BingoSystemController.instance.CurrentCard.Tiles[i]);
+            }
+        }
+
+        [Fact]
+        public void TheNewCardsDifficultyFollowsTheSkinCardsCompleted()
+        {
+            using (var play = new Play())
+            {
+                play.Launched();
+                var values = new System.Collections.Generic.Dictionary<BingoDifficulty, int[][]>
+                {
+                    // Carrots, Hops, Mountain and Points values of each difficulty.
+                    { BingoDifficulty.Easy, new[] { new[] { 20, 30, 40 }, new[] { 10, 20, 30 }, new[] { 1, 2 }, new[] { 20, 30, 40 } } },
+                    { BingoDifficulty.Medium, new[] { new[] { 50, 60, 70 }, new[] { 40, 50 }, new[] { 3, 4, 5 }, new[] { 100, 200, 300 } } },
+                    { BingoDifficulty.Hard, new[] { new[] { 90, 100, 110 }, new[] { 70, 80 }, new[] { 6, 7, 8, 9 }, new[] { 700, 800, 900 } } },
+                };
+                var expected = new[] { BingoDifficulty.Easy, BingoDifficulty.Easy, BingoDifficulty.Medium, BingoDifficulty.Medium, BingoDifficulty.Medium, BingoDifficulty.Hard, BingoDifficulty.Hard };
+                var conditions = new[] { BingoCondition.Carrots, BingoCondition.Hops, BingoCondition.Mountain, BingoCondition.Points };
+                for (int completed = 0; completed < expected.Length; completed++)
+                {
+                    // Only a card won for a bunny counts: a skin reward moves the count on by one.
+                    PlayerDataManager.Instance.NumBingoCardsCompleted = completed - 1;
+                    BingoCard card = BingoSystemController.instance.CurrentCard;
+                    for (int tries = 0; tries < 200 && !(card.Reward is BingoSkinReward); tries++) card.GenerateReward();
+                    BingoSystemController.instance.OnOldBingoCardHidden();
+                    Assert.Equal(completed, PlayerDataManager.Instance.NumBingoCardsCompleted);
+                    foreach (BingoTile tile in BingoSystemController.instance.CurrentCard.Tiles)
+                        if (tile.Condition != BingoCondition.Buy)
+                            Assert.Contains(tile.Value.Value, values[expected[completed]][System.Array.IndexOf(conditions, tile.Condition)]);
+                }
+            }
+        }
     }
 }

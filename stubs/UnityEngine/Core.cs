@@ -11,21 +11,24 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float s_Time, s_UnscaledTime, s_FixedTime, s_DeltaTime;
+        // Kept in double, so that hours of frames add up to whole seconds.
+        internal static double s_Time, s_UnscaledTime, s_FixedTime;
+        internal static float s_DeltaTime;
         internal static bool s_InFixedStep;
         internal static int s_FrameCount;
         static float s_TimeScale = 1f;
 
-        public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
+        public static float time { get { return (float)(s_InFixedStep ? s_FixedTime : s_Time); } }
         public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
+        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 
         internal static void Reset()
         {
-            s_Time = s_UnscaledTime = s_FixedTime = s_DeltaTime = 0f;
+            s_Time = s_UnscaledTime = s_FixedTime = 0;
+            s_DeltaTime = 0f;
             s_FrameCount = 0;
             s_TimeScale = 1f;
         }

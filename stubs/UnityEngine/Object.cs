@@ -247,7 +247,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_WaitFrame;
-        internal float m_WaitUntil;
+        internal double m_WaitUntil;
         internal bool m_Done;
     }
 

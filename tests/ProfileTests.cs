@@ -1,0 +1,35 @@
+using Xunit;
+
+namespace Tests
+{
+    public class ProfileTests
+    {
+        [Fact]
+        public void ANameTypedAtGameOverKeepsThatPlayersBestAndTheLeaderboardShowsTheLeader()
+        {
+            using (Play play = Play.AtMenu())
+            {
+                play.Do("click PlayButton", "run 2");
+                play.Do(Hops.HoldOntoNextMountain(), "run 2.5");
+                Hops.HopToEndOfMountain(play);
+                int best = PlayerController.instance.Score;
+                play.Do(Hops.HoldIntoWaterfall(), "run 2.5", "click CancelContinueButton");
+                play.ToGameOver();
+                ProfileManager profile = UIManager.Instance.gameOverUI.profileManager;
+                play.Do("type ProfileNameField ana", "click SubmitButton");
+                Assert.Equal("1. ana's Best: " + best + "m", profile.gameOverText.text);
+                Assert.Equal("1. ana - " + best + "m", profile.leaderboardText.text);
+
+                // A lower score keeps the best; another player below the leader leaves the leaderboard.
+                play.Do("click RetryButton", "run 2");
+                play.Do(Hops.HoldIntoWaterfall());
+                play.ToGameOver();
+                play.Do("click SubmitButton");
+                Assert.Equal("1. ana's Best: " + best + "m", profile.gameOverText.text);
+                play.Do("type ProfileNameField bo", "click SubmitButton");
+                Assert.Equal("1. bo's Best: 0m", profile.gameOverText.text);
+                Assert.Equal("1. ana - " + best + "m", profile.leaderboardText.text);
+            }
+        }
+    }
+}

@@ -21,6 +21,8 @@ public class UnitySocialManager : MonoBehaviour
 
     
 
+    private bool isInitializing;
+
     void Awake()
     {
         if(Instance == null)
@@ -32,6 +34,14 @@ public class UnitySocialManager : MonoBehaviour
 
     public void InitializeUnitySocial()
     {
+        // This manager outlives scene loads and every new scene asks again: its listeners are added
+        // once, or each reward and challenge would be handled once per scene loaded.
+        if (isInitializing)
+        {
+            return;
+        }
+        isInitializing = true;
+
         // Register to the initialized event, then Initialize.
         UnitySocial.SocialCore.onInitialized.AddListener(HandleInitialized);
         UnitySocial.SocialCore.onGameShouldPause.AddListener(HandleGameShouldPause);

@@ -114,7 +114,6 @@ namespace UnityEngine
                 switch (parts[1])
                 {
                     case "int": s_Values[Unescape(parts[0])] = int.Parse(value, CultureInfo.InvariantCulture); break;
-                    case "float": s_Values[Unescape(parts[0])] = float.Parse(value, CultureInfo.InvariantCulture); break;
                     default: s_Values[Unescape(parts[0])] = value; break;
                 }
             }
@@ -125,7 +124,7 @@ namespace UnityEngine
             var text = new StringBuilder();
             foreach (KeyValuePair<string, object> pair in Values)
             {
-                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
+                string type = pair.Value is int ? "int" : "string";
                 text.Append(Escape(pair.Key)).Append('\t').Append(type).Append('\t')
                     .Append(Escape(Convert.ToString(pair.Value, CultureInfo.InvariantCulture))).Append('\n');
             }
@@ -152,18 +151,11 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteAll() { Values.Clear(); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             object value;
             return Values.TryGetValue(key, out value) && value is int i ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            object value;
-            return Values.TryGetValue(key, out value) && value is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -173,7 +165,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
     }
 

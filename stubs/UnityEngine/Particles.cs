@@ -43,7 +43,6 @@ namespace UnityEngine
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public bool isPlaying { get { return m_IsPlaying; } }
-        public int particleCount { get { return m_Particles.Length; } }
 
         public void Play()
         {

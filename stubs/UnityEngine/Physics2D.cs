@@ -13,7 +13,6 @@ namespace UnityEngine
         public float friction = 0.4f;
         public float bounciness;
 
-        public PhysicsMaterial2D() { }
         public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
@@ -33,8 +32,6 @@ namespace UnityEngine
             get { return bodyType == RigidbodyType2D.Kinematic; }
             set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         }
-
-        public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
     }
 
     public abstract class Collider2D : Behaviour
@@ -42,8 +39,6 @@ namespace UnityEngine
         public bool isTrigger;
         public PhysicsMaterial2D sharedMaterial;
         public Vector2 offset;
-
-        public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
 
         internal bool IsLive { get { return enabled && !m_Destroyed && gameObject.activeInHierarchy; } }
 

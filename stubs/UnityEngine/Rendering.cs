@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main
@@ -73,7 +72,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) { m_Properties[name] = value; }
         public Color GetColor(string name) { object v; return m_Properties.TryGetValue(name, out v) ? (Color)v : default(Color); }
         public void SetFloat(string name, float value) { m_Properties[name] = value; }
-        public float GetFloat(string name) { object v; return m_Properties.TryGetValue(name, out v) ? (float)v : 0f; }
     }
 
     public sealed class Sprite : Object

@@ -21,7 +21,7 @@ public class UnitySocialManager : MonoBehaviour
 
     
 
-    private bool isInitializing;
+    private bool isInitialized;
 
     void Awake()
     {
@@ -36,11 +36,11 @@ public class UnitySocialManager : MonoBehaviour
     {
         // This manager outlives scene loads and every new scene asks again: its listeners are added
         // once, or each reward and challenge would be handled once per scene loaded.
-        if (isInitializing)
+        if (isInitialized)
         {
             return;
         }
-        isInitializing = true;
+        isInitialized = true;
 
         // Register to the initialized event, then Initialize.
         UnitySocial.SocialCore.onInitialized.AddListener(HandleInitialized);

@@ -6,11 +6,6 @@ using UnityEngine;
 /// </summary>
 public class PeakSkin : MonoBehaviour
 {
-    /// <summary>
-    /// A bunny's centre stands this far above the centre of its platform, as in Mountain's jump solve.
-    /// </summary>
-    private const float HEIGHT_ABOVE_PLATFORM = 0.971f;
-
     private Mountain mountain;
     private Bunny bunny;
 
@@ -20,7 +15,7 @@ public class PeakSkin : MonoBehaviour
         bunny = GetComponent<Bunny>();
 
         Vector3 position = mountain.PeakPlatform.transform.position;
-        position.y += HEIGHT_ABOVE_PLATFORM;
+        position.y += PlayerController.HEIGHT_ABOVE_PLATFORM;
         transform.position = position;
         transform.rotation = faceLeft ? Quaternion.Euler(0f, 180f, 0f) : Quaternion.identity;
     }

@@ -14,7 +14,7 @@ public class PlayerController : MonoBehaviour
     /// <summary>
     /// The bunny's centre stands this far above the centre of its platform, as in Mountain's jump solve.
     /// </summary>
-    private const float HEIGHT_ABOVE_PLATFORM = 0.971f;
+    public const float HEIGHT_ABOVE_PLATFORM = 0.971f;
 
     /// <summary>
     /// The jump's speed is BASE_JUMP_VELOCITY times the charge, which grows with the hold up to its cap.

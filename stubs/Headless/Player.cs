@@ -51,7 +51,7 @@ namespace Headless
             return prefab;
         }
 
-        public static IEnumerable<GameObject> SceneObjects { get { return Engine.SceneObjects; } }
+        public static IEnumerable<GameObject> SceneObjects { get { return new List<GameObject>(Engine.SceneObjects); } }
         public static int ErrorCount { get { return Engine.ErrorCount; } }
 
         // The touch: the "Fire1" button, held until released.

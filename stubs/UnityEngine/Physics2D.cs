@@ -172,8 +172,9 @@ namespace UnityEngine
 
         internal static void Step(float deltaTime)
         {
-            var colliders = new List<Collider2D>();
-            foreach (Collider2D c in Engine.Colliders) if (c.IsLive) colliders.Add(c);
+            // Only the bodies move during the step: every other collider's box is taken once.
+            var colliders = new List<(Collider2D collider, Box box)>();
+            foreach (Collider2D c in Engine.Colliders) if (c.IsLive) colliders.Add((c, c.GetBox()));
             var touching = new Dictionary<(Collider2D, Collider2D), Collision2D>();
             var overlapping = new HashSet<(Collider2D, Collider2D)>();
 
@@ -195,12 +196,12 @@ namespace UnityEngine
                 }
                 if (own == null || !own.IsLive) continue;
                 Box box = own.GetBox();
-                foreach (Collider2D other in colliders)
+                foreach ((Collider2D other, Box otherBox) in colliders)
                 {
-                    if (other.gameObject == body.gameObject || !(other.isTrigger || own.isTrigger) || !box.BoundsOverlap(other.GetBox())) continue;
+                    if (other.gameObject == body.gameObject || !(other.isTrigger || own.isTrigger) || !box.BoundsOverlap(otherBox)) continue;
                     Vector2 normal;
                     float depth;
-                    if (box.Overlap(other.GetBox(), out normal, out depth)) overlapping.Add((own, other));
+                    if (box.Overlap(otherBox, out normal, out depth)) overlapping.Add((own, other));
                 }
             }
 
@@ -218,16 +219,15 @@ namespace UnityEngine
                 if (!overlapping.Contains(pair)) SendTrigger("OnTriggerExit2D", pair);
         }
 
-        static void Resolve(Rigidbody2D body, Collider2D own, List<Collider2D> colliders, Dictionary<(Collider2D, Collider2D), Collision2D> touching)
+        static void Resolve(Rigidbody2D body, Collider2D own, List<(Collider2D collider, Box box)> colliders, Dictionary<(Collider2D, Collider2D), Collision2D> touching)
         {
             for (int pass = 0; pass < 4; pass++)
             {
                 bool moved = false;
                 Box box = own.GetBox();
-                foreach (Collider2D other in colliders)
+                foreach ((Collider2D other, Box otherBox) in colliders)
                 {
                     if (other.isTrigger || other.gameObject == body.gameObject) continue;
-                    Box otherBox = other.GetBox();
                     Vector2 normal;
                     float depth;
                     if (!box.BoundsOverlap(otherBox) || !box.Overlap(otherBox, out normal, out depth)) continue;

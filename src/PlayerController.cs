@@ -104,21 +104,21 @@ public class PlayerController : MonoBehaviour
             chargeTime += Time.deltaTime;
         }
 
-        GameObject landingPlatform = null;
-        if (showTrajectory || GameManager.Instance.IsTrajectoryActivated || isTutorialActive)
+        // The arc is traced for the trajectory boost and for the tutorial, which waits for it to clear the gap.
+        bool isTrajectoryShown = showTrajectory || GameManager.Instance.IsTrajectoryActivated;
+        if (isTrajectoryShown || isTutorialActive)
         {
-            landingPlatform = TraceTrajectory(ChargedJumpVelocity);
+            GameObject landingPlatform = TraceTrajectory(ChargedJumpVelocity);
+            if (isTutorialActive && !isTimeToRelease && ClearsTheGap(landingPlatform))
+            {
+                isTimeToRelease = true;
+                UIManager.Instance.tutorialUI.OnTimeToRelease();
+            }
         }
 
-        if (!(showTrajectory || GameManager.Instance.IsTrajectoryActivated))
+        if (!isTrajectoryShown)
         {
             trajectoryPoints.Clear();
-        }
-
-        if (isTutorialActive && !isTimeToRelease && ClearsTheGap(landingPlatform))
-        {
-            isTimeToRelease = true;
-            UIManager.Instance.tutorialUI.OnTimeToRelease();
         }
     }
 

@@ -65,7 +65,6 @@ namespace Host
                 BuildGameManager();
                 BuildWorld();
                 BuildPeakRewards();
-                Audio(Obj("WaterfallSFXController", null, typeof(WaterfallSFXController)), "Waterfall", 3f, true);
                 GameObject angels = Obj("RevivingAngels", null, typeof(RevivingAngels));
                 Sprite(angels, Art("Angels", 2f, 2f));
                 Animator(angels, Clip("Revive", (1.5f, "OnAnimationEnded")));
@@ -205,10 +204,12 @@ namespace Host
                 foreach (SfxManager.SfxAudioId id in Enum.GetValues(typeof(SfxManager.SfxAudioId)))
                 {
                     if (id == SfxManager.SfxAudioId.NONE) continue;
-                    GameObject effect = Obj(id.ToString(), sfx.transform, typeof(SfxAudio));
+                    // The waterfall's loop is moved to each new waterfall by its controller.
+                    bool waterfall = id == SfxManager.SfxAudioId.WATERFALL;
+                    GameObject effect = Obj(id.ToString(), sfx.transform, waterfall ? new[] { typeof(SfxAudio), typeof(WaterfallSFXController) } : new[] { typeof(SfxAudio) });
                     SfxAudio audio = effect.GetComponent<SfxAudio>();
                     audio.id = id;
-                    audio.audioSource = Audio(effect, id.ToString().Substring(0, 1) + id.ToString().Substring(1).ToLowerInvariant(), 0.5f);
+                    audio.audioSource = Audio(effect, id.ToString().Substring(0, 1) + id.ToString().Substring(1).ToLowerInvariant(), waterfall ? 3f : 0.5f, waterfall);
                     audio.audioClips = new[] { audio.audioSource.clip };
                     effects.Add(audio);
                 }

@@ -37,6 +37,8 @@ public class BunniesManager : MonoBehaviour {
 
     private void Start() {
         SelectBunny(SelectedBunnyId);
+        // SfxManager outlives a scene load, so the saved mute is applied here to each scene's bunnies.
+        if (SfxManager.Instance.IsMuted) MuteBunnies();
     }
 
     public void SelectBunny(BunnyId id) {

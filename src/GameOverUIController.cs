@@ -21,9 +21,8 @@ public class GameOverUIController : MonoBehaviour, IUIController {
         animator.SetTrigger("Show");
 
         scoreText.text = GameManager.Instance.player.Score.ToString();
-        // Earned carrots are the change in balance since round start; 100 is added back when a
-        // continue was used.
-        carrotsText.text = (PlayerDataManager.Instance.Carrots - GameManager.Instance.carrotsAtRoundStart + (GameManager.Instance.usedContinue ? 100 : 0)).ToString();
+        // Earned carrots are those collected in the round, whatever a continue cost.
+        carrotsText.text = GameManager.Instance.carrotsCollected.ToString();
 
         highscoreText.text = GameManager.Instance.Highscore.ToString();
     }

@@ -72,7 +72,7 @@ public class InGameUIController : MonoBehaviour, IUIController
 	{
 		videoAdDisabledButton.SetActive(false);
 
-		if(watchedAd) videoAdButton.gameObject.SetActive(false);
+		videoAdButton.gameObject.SetActive(!watchedAd);
 
 		GameManager.Instance.SetContinuePrice();
 		continuePriceText.text = GameManager.Instance.continuePrice.ToString();

@@ -203,7 +203,9 @@ public class PlayerController : MonoBehaviour
     {
         List<Mountain> mountains = WorldManager.Instance.Mountains;
         bool isHeadStartActivated = GameManager.Instance.IsHeadStartActivated;
-        GameObject target = isHeadStartActivated ? mountains[1].StartingPlatform : mountains[0].PeakPlatform;
+        // The first mountain is a hill, landed on at its peak, except in the carrot hoarder challenge.
+        GameObject target = isHeadStartActivated ? mountains[1].StartingPlatform
+            : mountains[0].Type == Mountain.MountainType.Hill ? mountains[0].PeakPlatform : mountains[0].StartingPlatform;
 
         Vector3 landing = target.transform.position;
         landing.y += HEIGHT_ABOVE_PLATFORM;

@@ -18,6 +18,7 @@ public class ProfileInstance : MonoBehaviour
     private void Awake()
     {
         Instance = this;
+        DontDestroyOnLoad(this);
     }
 
     public void SetProfile()

@@ -63,7 +63,7 @@ public class ThemeChanger : MonoBehaviour
 
         foreach (Mountain mountain in mountainList)
         {
-            for (int i = 0; i < colorOrder.Count; i++)
+            for (int i = 0; i < colorOrder.Count && i < mountain.Meshes.Count; i++)
             {
                 // Reading colors returns a copy, so the array is edited and assigned back;
                 // changing it in place would have no effect.

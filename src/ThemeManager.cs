@@ -844,10 +844,10 @@ public class ThemeManager : MonoBehaviour {
 
 		// colors
 		foreach (Mountain mountain in mountains) {
-			// The loop assumes each mountain has at least five meshes, one per terrain colour band
-			// in First..Fifth order; mesh i gets themeColors[i]. Fewer meshes throws
-			// ArgumentOutOfRangeException, more leaves the extra meshes untouched.
-			for (int color=0;color<themeColors.Count;color++) {
+			// Each mountain has five meshes once drawn, one per terrain colour band in First..Fifth
+			// order; mesh i gets themeColors[i]. One still being drawn has fewer, and gets the
+			// colours when it is drawn.
+			for (int color=0;color<themeColors.Count && color<mountain.Meshes.Count;color++) {
 				// Mesh.colors returns a copy, so the array is filled and then assigned back;
 				// writing into the returned array alone would not change the mesh.
 				Color[] colors = mountain.Meshes[color].colors;

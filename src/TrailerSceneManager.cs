@@ -39,8 +39,9 @@ public class TrailerSceneManager : MonoBehaviour
             if(mountain.BigCarrot != null)
                 mountain.BigCarrot.transform.Find("Base").GetComponent<SpriteRenderer>().color = newColorScheme.TerrainSecondColor;
         }
-        // The order matters: Meshes[i] gets colors[i], so each mountain and the starting platform
-        // must have at least five meshes, ordered first to fifth terrain color.
+        // The order matters: Meshes[i] gets colors[i], so each drawn mountain and the starting
+        // platform have five meshes, ordered first to fifth terrain color; a mountain still being
+        // drawn has fewer.
         List<Color> colors = new List<Color>();
         colors.Add(newColorScheme.TerrainFirstColor);
         colors.Add(newColorScheme.TerrainSecondColor);
@@ -49,7 +50,7 @@ public class TrailerSceneManager : MonoBehaviour
         colors.Add(newColorScheme.TerrainFifthColor);
         foreach (Mountain mountain in mountains)
         {
-            for (int i = 0; i < colors.Count; i++)
+            for (int i = 0; i < colors.Count && i < mountain.Meshes.Count; i++)
             {
                 Color[] meshColors = mountain.Meshes[i].colors;
                 for (int j = 0; j < meshColors.Length; j++)

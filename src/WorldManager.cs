@@ -201,8 +201,8 @@ public class WorldManager : MonoBehaviour
             indexOfMountainToCreate = index;
         }
 
-        // Only the very first mountain of a world is a Hill.
-        Mountain mountain = new Mountain(generateFirstMountain ? Mountain.MountainType.Hill : Mountain.MountainType.Normal, indexOfMountainToCreate, CalculateNextMountainAnchor());
+        // Only the very first mountain of a world is a Hill, except in the carrot hoarder challenge.
+        Mountain mountain = new Mountain(generateFirstMountain && !UnitySocialManager.IsCarrotHoarderChallengeActive ? Mountain.MountainType.Hill : Mountain.MountainType.Normal, indexOfMountainToCreate, CalculateNextMountainAnchor());
 
         //Instantiate every new platform at a position over the current mountain in play
         mountain.Generate(generateImmediately);
@@ -355,7 +355,7 @@ public class WorldManager : MonoBehaviour
 
         // The first Normal mountain right after a Hill always scores a flat 1, whatever the jump
         // length.
-        if (mountains.Count >= 2 && mountains[mountains.Count - 2].Type == Mountain.MountainType.Hill && CurrentMountainInPlay.Type == Mountain.MountainType.Normal)
+        if (ArrayIndexOfCurrentMountainInPlay >= 1 && mountains[ArrayIndexOfCurrentMountainInPlay - 1].Type == Mountain.MountainType.Hill && CurrentMountainInPlay.Type == Mountain.MountainType.Normal)
         {
             isSuperHop = false;
             return 1;
@@ -455,6 +455,7 @@ public class WorldManager : MonoBehaviour
     {
         bool isOnNextMountain;
         var nextPlatform = GetNextFlatPlatform(platform, out isOnNextMountain, 3);
+        if (nextPlatform == null) return;
 
         // Carrots go on the mountain that owns the target platform. If it lies past the last
         // generated mountain, nothing is planted.

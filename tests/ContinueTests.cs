@@ -42,10 +42,19 @@ namespace Tests
                 Assert.Equal(2, player.timesRevived);
                 Assert.True(GameManager.Instance.watchedAdToContinue);
 
-                // After the ad the popup offers carrots only.
+                // After the ad the popup offers carrots only, for the rest of the round.
                 play.Do(Hops.HoldIntoWaterfall(), "run 2.5");
                 Assert.Equal("400", inGame.continuePriceText.text);
                 Assert.False(inGame.videoAdButton.gameObject.activeSelf);
+
+                // Game over shows the carrots the round collected, whatever the continues cost.
+                play.Do("click CancelContinueButton");
+                play.ToGameOver();
+                Assert.Equal(GameManager.Instance.carrotsCollected.ToString(), UIManager.Instance.gameOverUI.carrotsText.text);
+                Assert.Contains("Carrots Collected=" + GameManager.Instance.carrotsCollected + ",", play.Output);
+                play.Do("click RetryButton", "run 2");
+                play.DrownPastTheFirstMountain();
+                Assert.True(inGame.videoAdButton.gameObject.activeSelf);
             }
         }
 

@@ -20,11 +20,14 @@ namespace Tests
                 Assert.Equal("1. ana's Best: " + best + "m", profile.gameOverText.text);
                 Assert.Equal("1. ana - " + best + "m", profile.leaderboardText.text);
 
-                // A lower score keeps the best; another player below the leader leaves the leaderboard.
-                play.Do("click RetryButton", "run 2");
+                // The profile outlives Home's scene load; a lower score keeps the best; another player below
+                // the leader leaves the leaderboard.
+                play.Do("click HomeButton", "run 1", "click PlayButton", "run 2");
                 play.Do(Hops.HoldIntoWaterfall());
                 play.ToGameOver();
-                play.Do("click SubmitButton");
+                profile = UIManager.Instance.gameOverUI.profileManager;
+                Assert.Equal("1. ana - " + best + "m", profile.leaderboardText.text);
+                play.Do("type ProfileNameField ana", "click SubmitButton");
                 Assert.Equal("1. ana's Best: " + best + "m", profile.gameOverText.text);
                 play.Do("type ProfileNameField bo", "click SubmitButton");
                 Assert.Equal("1. bo's Best: 0m", profile.gameOverText.text);

@@ -34,13 +34,14 @@ namespace Tests
                 Assert.All(mountains[0].Platforms, platform => Assert.Contains(platform, mountains[2].Platforms));
                 Assert.InRange(Camera.main.transform.position.x - player.Transform.position.x, 3f, 5f);
 
+                // Downhill too, the first normal mountain scores a flat 1 a hop, however long.
                 int score = player.Score, hops = player.NumHops;
                 play.Do(Hops.HoldOnto(Hops.FlatAhead()[0]), "run 2.5");
-                Assert.Equal(score + 2, player.Score);
+                Assert.Equal(score + 1, player.Score);
                 play.Do(Hops.HoldOnto(Hops.FlatAhead()[1]), "run 2.5");
-                Assert.Equal(score + 2 + 4, player.Score);
+                Assert.Equal(score + 2, player.Score);
                 Assert.Equal(hops + 2, player.NumHops);
-                Assert.Equal(1, player.NumSuperHops);
+                Assert.Equal(0, player.NumSuperHops);
                 Assert.Equal(player.Score.ToString(), UIManager.Instance.inGameUI.scoreText.text);
             }
         }

@@ -26,7 +26,9 @@ namespace Tests
                 Assert.Equal(1, world.CalculateScore(mountains[2].Platforms[1], mountains[2].Platforms[7], out isSuperHop));
                 Assert.False(isSuperHop);
 
+                // So it stays once the next mountain stands.
                 world.GenerateMountain(true);
+                Assert.Equal(1, world.CalculateScore(mountains[2].Platforms[1], mountains[2].Platforms[7], out isSuperHop));
                 world.ArrayIndexOfCurrentMountainInPlay = 3;
                 Mountain second = mountains[3];
                 Assert.Equal(1, second.MountainIndex);

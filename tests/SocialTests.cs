@@ -64,8 +64,17 @@ namespace Tests
             {
                 play.Do("challenge \"Carrot Hoarder\"", "run 3");
                 Assert.True(GameManager.Instance.wasCarrotHoarderActiveForRound);
-                play.Do(Hops.HoldIntoWaterfall(), "run 3");
+                // One tall mountain with carrot arcs; its ending platform ends the round.
+                Mountain mountain = WorldManager.Instance.CurrentMountainInPlay;
+                Assert.Equal(Mountain.MountainType.Normal, mountain.Type);
+                Assert.Equal(mountain.StartingPlatform.transform.position.y + PlayerController.HEIGHT_ABOVE_PLATFORM, PlayerController.instance.Transform.position.y, 1);
+                Hops.HopToEndOfMountain(play);
+                play.Do("run 2");
                 Assert.Single(WorldManager.Instance.Mountains);
+                Assert.False(PlayerController.instance.Lost);
+                Assert.True(UIManager.Instance.gameOverUI.gameObject.activeSelf);
+                Assert.False(UIManager.Instance.inGameUI.continuePopup.gameObject.activeInHierarchy);
+                Assert.True(GameManager.Instance.carrotsCollected > 5);
                 Assert.Contains("social: play session event scorechallenge = " + GameManager.Instance.carrotsCollected, play.Output);
                 Assert.False(UnitySocialManager.IsCarrotHoarderChallengeActive);
             }

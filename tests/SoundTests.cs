@@ -36,6 +36,15 @@ namespace Tests
                 SfxManager.Instance.MuteSfx();
                 log = play.Do(Hops.HoldOnto(Hops.FlatAhead()[0]), "run 2.5");
                 Assert.DoesNotContain("sound:", log);
+
+                // The mute holds for the bunnies and the waterfall of the scene Home loads again.
+                Hops.HopToEndOfMountain(play);
+                play.Do(Hops.HoldIntoWaterfall(), "run 2.5", "click CancelContinueButton");
+                play.ToGameOver();
+                log = play.Do("click HomeButton", "run 1", "click PlayButton", "run 2");
+                log += play.Do(Hops.HoldOntoNextMountain(), "run 2.5");
+                for (int hop = 0; hop < 3; hop++) log += play.Do(Hops.HoldOnto(Hops.FlatAhead()[0]), "run 2.5");
+                Assert.Equal(0, Count(log, "Jump") + Count(log, "FatBunnyVoice") + Count(log, "Waterfall"));
             }
         }
     }

@@ -31,6 +31,13 @@ namespace Tests
                 play.Do("key DownArrow", "key RightArrow");
                 Assert.Equal(BunnyId.BONEBUNNY, PlayerDataManager.Instance.SelectedBunnyId);
                 Assert.Equal(new Color(213 / 255f, 216 / 255f, 222 / 255f), ThemeManager.Instance.ColorScheme.SkyPrimaryColor);
+
+                // A mountain still being drawn takes the colours when it is drawn.
+                play.Do("click PlayButton", "run 2.5");
+                play.Do(Hops.HoldOntoNextMountain(), "run 0.4");
+                Mountain drawing = WorldManager.Instance.Mountains.Find(m => m.Meshes.Count < 5);
+                play.Do("key LeftArrow", "run 1");
+                Assert.All(drawing.Meshes[2].colors, c => Assert.Equal(ThemeManager.Instance.ColorScheme.TerrainThirdColor, c));
             }
         }
 

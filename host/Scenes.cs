@@ -53,6 +53,7 @@ namespace Host
 
             public void Build()
             {
+                Covers.Clear();
                 BuildCamera();
                 Obj("PlayerDataManager", null, typeof(PlayerDataManager));
                 BuildDebugOptions();
@@ -437,6 +438,7 @@ namespace Host
                 Button("BuyContinueButton", inGame.continuePopup, inGame.OnBuyContinueClick);
                 inGame.videoAdButton = Button("WatchVideoButton", inGame.continuePopup, inGame.OnWatchVideoClick).GetComponent<Image>();
                 inGame.videoAdDisabledButton = Rect("VideoAdDisabledButton", inGame.continuePopup, false).gameObject;
+                Covers[inGame.videoAdButton.gameObject] = new[] { inGame.videoAdDisabledButton };
                 Button("CancelContinueButton", inGame.continuePopup, inGame.OnCancelContinue);
                 inGame.popups = new[] { inGame.continuePopup };
                 return inGame;
@@ -483,12 +485,13 @@ namespace Host
                 Label("Text", settings.sfxMuteIndicator.transform, "SOUND OFF");
                 Button("SettingsFeedbackButton", screen.transform, settings.OnFeedbackButtonClicked);
                 Button("CreditsButton", screen.transform, () => UIManager.Instance.ShowCreditsUI(false));
-                Button("ResetConfirmedButton", screen.transform, settings.OnResetProgressClick);
+                GameObject resetConfirmed = Button("ResetConfirmedButton", screen.transform, settings.OnResetProgressClick).gameObject;
                 // Two covers over the reset button, each taken away by a click on it.
                 GameObject areYouSure = Button("AreYouSureButton", screen.transform).gameObject;
                 areYouSure.GetComponent<Button>().onClick.AddListener(() => areYouSure.SetActive(false));
                 GameObject resetProgress = Button("ResetProgressButton", screen.transform).gameObject;
                 resetProgress.GetComponent<Button>().onClick.AddListener(() => resetProgress.SetActive(false));
+                Covers[resetConfirmed] = new[] { areYouSure, resetProgress };
                 settings.resetConfirmation1 = resetProgress;
                 settings.resetConfirmation2 = areYouSure;
                 Button("SettingsBackButton", screen.transform, () => UIManager.Instance.ShowMainMenuUI(true));
@@ -602,8 +605,9 @@ namespace Host
                     cards.Add(ShopBunny(bunniesPanel, offer.id, offer.category, offer.price, offer.mountain, offer.secret));
                 shop.shopBunnies = cards.ToArray();
 
-                Button("WatchAdButton", carrotsPanel, shop.OnWatchVideoAdClick);
+                GameObject watchAd = Button("WatchAdButton", carrotsPanel, shop.OnWatchVideoAdClick).gameObject;
                 shop.videoAdDisabledButton = Rect("VideoAdDisabledButton", carrotsPanel, false).gameObject;
+                Covers[watchAd] = new[] { shop.videoAdDisabledButton };
                 StoreButton("CarrotPack1Button", carrotsPanel, "carrotpack1");
                 StoreButton("CarrotPack2Button", carrotsPanel, "carrotpack2");
                 StoreButton("CarrotPack3Button", carrotsPanel, "carrotpack3");

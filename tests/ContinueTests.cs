@@ -36,8 +36,10 @@ namespace Tests
                 Assert.Equal(50, PlayerDataManager.Instance.Carrots);
                 Assert.True(player.Lost);
                 Assert.True(inGame.continuePopup.gameObject.activeInHierarchy);
-                string log = play.Do("click WatchVideoButton", "run 4");
+                // Once the ad is over its cover lies over the button while the popup goes.
+                string log = play.Do("click WatchVideoButton", "click WatchVideoButton", "run 4");
                 Assert.Contains("ads: placeholder ad 'rewardedVideo' shown", log);
+                Assert.Contains("no button 'WatchVideoButton'", log);
                 Assert.False(player.Lost);
                 Assert.Equal(2, player.timesRevived);
                 Assert.True(GameManager.Instance.watchedAdToContinue);

@@ -36,7 +36,13 @@ namespace Tests
             {
                 string user = PlayerDataManager.Instance.UserID;
                 PlayerDataManager.Instance.Carrots = 500;
-                play.Do("click SettingsButton", "run 0.5", "click ResetProgressButton", "click AreYouSureButton", "click ResetConfirmedButton", "run 2");
+                // The reset button lies under both confirmations until each is clicked away.
+                play.Do("click SettingsButton", "run 0.5");
+                Assert.DoesNotContain("[ResetConfirmedButton]", play.Do("screen"));
+                string log = play.Do("click ResetConfirmedButton", "click ResetProgressButton", "click ResetConfirmedButton", "run 1");
+                Assert.Equal(2, log.Split("no button 'ResetConfirmedButton'").Length - 1);
+                Assert.Equal(user, PlayerDataManager.Instance.UserID);
+                play.Do("click AreYouSureButton", "click ResetConfirmedButton", "run 2");
                 Assert.NotEqual(user, PlayerDataManager.Instance.UserID);
                 Assert.Equal(0, PlayerDataManager.Instance.Carrots);
                 Assert.False(PlayerDataManager.Instance.TutorialCompleted);

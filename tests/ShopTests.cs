@@ -23,6 +23,10 @@ namespace Tests
                 Assert.Contains("analytics: Video Ad Watched {Reason=carrots", log);
                 Assert.Equal(200, PlayerDataManager.Instance.Carrots);
                 Assert.Equal("200", shop.carrotsText.text);
+                // The ad's cover stays over its button until the carrots tab is shown again.
+                Assert.Contains("no button 'WatchAdButton'", play.Do("click WatchAdButton", "run 4"));
+                play.Do("click BunniesTabButton", "click CarrotsTabButton", "click WatchAdButton", "run 4");
+                Assert.Equal(300, PlayerDataManager.Instance.Carrots);
 
                 PlayerDataManager.Instance.Carrots = 300;
                 play.Do("click BunniesTabButton", "click SPOOKYBUNNY", "run 0.5");

@@ -201,11 +201,11 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void DoInitialJump()
     {
-        List<Mountain> mountains = WorldManager.Instance.Mountains;
+        WorldManager world = WorldManager.Instance;
         bool isHeadStartActivated = GameManager.Instance.IsHeadStartActivated;
         // The first mountain is a hill, landed on at its peak, except in the carrot hoarder challenge.
-        GameObject target = isHeadStartActivated ? mountains[1].StartingPlatform
-            : mountains[0].Type == Mountain.MountainType.Hill ? mountains[0].PeakPlatform : mountains[0].StartingPlatform;
+        GameObject target = isHeadStartActivated ? world.GetStartingPlatformOfMountain(1)
+            : world.Mountains[0].Type == Mountain.MountainType.Hill ? world.GetPeakPlatformOfMountain(0) : world.GetStartingPlatformOfMountain(0);
 
         Vector3 landing = target.transform.position;
         landing.y += HEIGHT_ABOVE_PLATFORM;
@@ -332,7 +332,7 @@ public class PlayerController : MonoBehaviour
         }
 
         Mountain mountain = WorldManager.Instance.CurrentMountainInPlay;
-        if (mountain.SkinReward != null && platform == mountain.PeakPlatform)
+        if (mountain.SkinReward != null && WorldManager.Instance.IsPlatformPeakOfCurrentMountain(platform))
         {
             mountain.SkinReward.Claim();
         }

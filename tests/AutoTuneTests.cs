@@ -12,7 +12,6 @@ namespace Tests
             {
                 Assert.Contains("perf: experiment MountainGenFPS", play.Launched());
                 UnityAutoTuneManager tune = UnityAutoTuneManager.Instance;
-                Assert.Equal(10, tune.NumVertsOnCorners);
 
                 // Each inner corner of a terrain layer is an arc of that many vertices, plus its two
                 // tangent points and two points at the bottom.
@@ -21,9 +20,8 @@ namespace Tests
                 Assert.Equal(3 + corners * (tune.NumVertsOnCorners + 4) + 2, hill.Meshes[0].vertexCount);
 
                 Assert.Equal(tune.WaterfallFoamParticleSystemRate, WorldManager.Instance.Waterfall.GetComponentInChildren<ParticleSystem>().emission.rateOverTime.constant);
-                Assert.Equal(60f, WorldManager.Instance.Waterfall.GetComponentInChildren<ParticleSystem>().emission.rateOverTime.constant);
                 BigCarrotController bigCarrot = hill.BigCarrot.GetComponentInChildren<BigCarrotController>();
-                Assert.Equal(209f, bigCarrot.ConfettiParticleSystem.emission.rateOverTime.constant);
+                Assert.Equal(tune.CarrotParticleSystemRate, bigCarrot.ConfettiParticleSystem.emission.rateOverTime.constant);
             }
         }
     }

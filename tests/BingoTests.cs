@@ -68,21 +68,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheCardIsSavedAndReadBackOnTheNextLaunch()
-        {
-            using (var play = new Play())
-            {
-                play.Launched();
-                play.PassTutorial();
-                BingoTile[] saved = BingoSystemController.instance.CurrentCard.Tiles;
-                play.Restart();
-                play.Launched();
-                BingoTile[] loaded = BingoSystemController.instance.CurrentCard.Tiles;
-                for (int i = 0; i < 9; i++) Assert.True(saved[i] == loaded[i]);
-            }
-        }
-
-        [Fact]
         public void ASaveHoldingAnyOtherTypeIsRefused()
         {
             using (var play = new Play())

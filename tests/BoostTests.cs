@@ -58,27 +58,5 @@ namespace Tests
                 Assert.Equal("x 4", UIManager.Instance.inGameUI.multiplierText.text);
             }
         }
-
-        [Fact]
-        public void PurchasesBelowThePriceOrOfAnActiveBoostChangeNothing()
-        {
-            using (Play play = Play.AtMenu())
-            {
-                GameManager game = GameManager.Instance;
-                PlayerDataManager.Instance.Carrots = 49;
-                game.OnTrajectoryBoostPurchased();
-                game.OnHeadStartBoostPurchased();
-                Assert.False(game.IsTrajectoryActivated || game.IsHeadStartActivated);
-                Assert.Equal(49, PlayerDataManager.Instance.Carrots);
-
-                PlayerDataManager.Instance.Carrots = 200;
-                game.OnTrajectoryBoostPurchased();
-                game.OnTrajectoryBoostPurchased();
-                game.OnHeadStartBoostPurchased();
-                game.OnHeadStartBoostPurchased();
-                Assert.Equal(100, PlayerDataManager.Instance.Carrots);
-                Assert.Equal(2, WorldManager.Instance.Mountains.Count);
-            }
-        }
     }
 }

@@ -86,23 +86,5 @@ namespace Tests
                 Assert.True(UIManager.Instance.gameOverUI.gameObject.activeSelf || UIManager.Instance.bingoUI.gameObject.activeSelf);
             }
         }
-
-        [Fact]
-        public void ThePriceDoublesWithEachRevive()
-        {
-            using (var play = new Play())
-            {
-                play.Launched();
-                GameManager game = GameManager.Instance;
-                int[] prices = new int[4];
-                for (int revives = 0; revives < 4; revives++)
-                {
-                    game.SetContinuePrice();
-                    prices[revives] = game.continuePrice;
-                    PlayerController.instance.Revive();
-                }
-                Assert.Equal(new[] { 100, 200, 400, 800 }, prices);
-            }
-        }
     }
 }

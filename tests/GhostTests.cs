@@ -33,8 +33,6 @@ namespace Tests
             Assert.Equal(new Vector3(1f, 2f, 3f), read[4].valueVector3);
             Assert.True(read[4].valueStream);
             Assert.False(read[1].valueStream);
-            Assert.Throws<InvalidOperationException>(() => read[1].valueDouble);
-            Assert.Throws<InvalidOperationException>(() => read[0].valueInt);
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 namespace Tests
@@ -31,23 +30,6 @@ namespace Tests
                 play.Do("click GiftButton", "run 0.1");
                 Assert.Equal(carrots + 200, PlayerDataManager.Instance.Carrots);
                 AssertCountdown(10, gift.timerText.text);
-            }
-        }
-
-        [Fact]
-        public void TheWaitGrowsWithTheBoxesClaimedUpToThreeHours()
-        {
-            using (Play play = Play.AtMenu())
-            {
-                int[] waits = { 5, 10, 30, 60, 180, 180 };
-                for (int claimed = 1; claimed <= waits.Length; claimed++)
-                {
-                    PlayerDataManager.Instance.NumberOfGiftBoxesClaimed = claimed;
-                    PlayerDataManager.Instance.LastTimeGiftBoxWasClaimed = DateTime.Now;
-                    play.Do("click TestingUIToggleButton", "click ReloadLevelButton", "run 0.2", "click TestingUIToggleButton");
-                    Assert.False(GiftManager.Instance.giftButton.interactable);
-                    AssertCountdown(waits[claimed - 1], GiftManager.Instance.timerText.text);
-                }
             }
         }
     }

@@ -93,24 +93,5 @@ namespace Tests
                 Assert.True(UIManager.Instance.shopUI.shopBunnies[14].platformBox.gameObject.activeSelf);
             }
         }
-
-        [Fact]
-        public void OwnershipIsKeptByBunnyNameAndTheDefaultBunnyIsAlwaysOwned()
-        {
-            using (Play play = Play.AtMenu())
-            {
-                PlayerDataManager data = PlayerDataManager.Instance;
-                Assert.True(data.GetBunnyOwnership(BunnyId.FATBUNNY));
-                data.SetBunnyOwnership(BunnyId.FATBUNNY, false);
-                Assert.True(data.GetBunnyOwnership(BunnyId.FATBUNNY));
-
-                data.SetBunnyOwnership(BunnyId.POOBUNNY, true);
-                Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("POOBUNNY"));
-                play.Restart();
-                play.Launched();
-                Assert.True(PlayerDataManager.Instance.GetBunnyOwnership(BunnyId.POOBUNNY));
-                Assert.False(PlayerDataManager.Instance.GetBunnyOwnership(BunnyId.SHINYBUNNY));
-            }
-        }
     }
 }

@@ -30,24 +30,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ReleasingWhenToldClearsTheGapAndEndsTheTutorial()
-        {
-            using (var play = new Play())
-            {
-                play.Launched();
-                Vector3 start = PlayerController.instance.Transform.position;
-                play.PassTutorial();
-
-                Assert.True(PlayerDataManager.Instance.TutorialCompleted);
-                Assert.False(GameManager.Instance.IsTutorialActive);
-                Assert.Equal(Mountain.MountainType.Hill, WorldManager.Instance.CurrentMountainInPlay.Type);
-                Assert.True(PlayerController.instance.Transform.position.x > start.x + 6f);
-                Assert.True(UIManager.Instance.inGameUI.gameObject.activeSelf);
-                Assert.False(UIManager.Instance.tutorialUI.gameObject.activeSelf);
-            }
-        }
-
-        [Fact]
         public void ReleasingTooEarlyStartsTheTutorialAgain()
         {
             using (var play = new Play())

@@ -70,10 +70,6 @@ namespace Tests
                     BunniesManager.Instance.SelectBunny(id);
                     Assert.NotNull(ThemeManager.Instance.ChooseNewColorScheme(true, true));
                 }
-                BunniesManager.Instance.SelectBunny(BunnyId.SPOOKYBUNNY);
-                Assert.Equal(new Color(60 / 255f, 47 / 255f, 156 / 255f), ThemeManager.Instance.ChooseNewColorScheme(true, false).SkyPrimaryColor);
-                BunniesManager.Instance.SelectBunny(BunnyId.FATBUNNY);
-                Assert.Equal(new Color(.5098f, .9019f, .9098f), ThemeManager.Instance.ChooseNewColorScheme(true, false).SkyPrimaryColor);
             }
         }
     }

@@ -58,13 +58,11 @@ namespace Headless
         public static void Press()
         {
             Input.s_Fire = true;
-            Input.s_FireDownFrame = Time.frameCount + 1;
         }
 
         public static void Release()
         {
             Input.s_Fire = false;
-            Input.s_FireUpFrame = Time.frameCount + 1;
         }
 
         // A key pressed and released: down during the next frame.

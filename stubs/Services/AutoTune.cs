@@ -10,7 +10,7 @@ namespace Unity.AutoTune
 {
     public static class AutoTune
     {
-        public enum Endpoint { Sandbox, Production }
+        public enum Endpoint { Production }
 
         static Dictionary<string, object> s_Defaults;
         static PerfRecorder s_Recorder;

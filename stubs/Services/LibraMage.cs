@@ -8,7 +8,6 @@ namespace LibraMage
     public sealed class Circle
     {
         public Vector2 Center { get; internal set; }
-        public float Radius { get; internal set; }
     }
 
     public static class LibraMageUtils
@@ -22,21 +21,21 @@ namespace LibraMage
             if (halfAngle < 1e-4f)
             {
                 // Both lines run the same way: no circle fits inside, it shrinks onto the vertex.
-                result.Circle = new Circle { Center = vertex, Radius = radius };
+                result.Circle = new Circle { Center = vertex };
             }
             else if (bisector.sqrMagnitude < 0.5f)
             {
                 // A straight line: the circle touches it at the vertex, on the side below it.
                 Vector2 below = new Vector2(-first.y, first.x);
                 if (below.y > 0f) below = -below;
-                result.Circle = new Circle { Center = vertex + below * radius, Radius = radius };
+                result.Circle = new Circle { Center = vertex + below * radius };
             }
             else
             {
                 float tangentDistance = radius / Mathf.Tan(halfAngle);
                 result.FirstIntersectionPoint = vertex + first * tangentDistance;
                 result.SecondIntersectionPoint = vertex + second * tangentDistance;
-                result.Circle = new Circle { Center = vertex + bisector * (radius / Mathf.Sin(halfAngle)), Radius = radius };
+                result.Circle = new Circle { Center = vertex + bisector * (radius / Mathf.Sin(halfAngle)) };
             }
             return result;
         }

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float pitch = 1f;
-        public float volume = 1f;
         public bool mute;
         public bool loop;
 
@@ -41,7 +40,7 @@ namespace UnityEngine
             m_Playing = true;
             m_PausedAt = float.NaN;
             m_StartTime = Time.unscaledTime + delay;
-            if (!mute && volume > 0f) Debug.Log("sound: " + clip.name + (delay > 0f ? " (in " + delay + " s)" : ""));
+            if (!mute) Debug.Log("sound: " + clip.name + (delay > 0f ? " (in " + delay + " s)" : ""));
         }
 
         public void Pause()

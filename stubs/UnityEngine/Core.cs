@@ -51,7 +51,7 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -169,7 +169,7 @@ namespace UnityEngine
     }
 
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum DeviceType { Desktop = 3 }
 
     public static class SystemInfo
     {
@@ -202,12 +202,9 @@ namespace UnityEngine
     public static class Input
     {
         internal static bool s_Fire;
-        internal static int s_FireDownFrame = -1, s_FireUpFrame = -1;
         internal static readonly Dictionary<KeyCode, int> s_KeyFrames = new Dictionary<KeyCode, int>();
 
         public static bool GetButton(string buttonName) { return buttonName == "Fire1" && s_Fire; }
-        public static bool GetButtonDown(string buttonName) { return buttonName == "Fire1" && s_FireDownFrame == Time.frameCount; }
-        public static bool GetButtonUp(string buttonName) { return buttonName == "Fire1" && s_FireUpFrame == Time.frameCount; }
 
         // A typed key is down for exactly one frame.
         public static bool GetKey(KeyCode key) { int frame; return s_KeyFrames.TryGetValue(key, out frame) && frame == Time.frameCount; }

@@ -10,7 +10,6 @@ namespace UnityEngine
 
         [SerializeField] float m_RateOverTime;
         Particle[] m_Particles = new Particle[0];
-        bool m_IsPlaying;
 
         public struct Particle
         {
@@ -42,11 +41,9 @@ namespace UnityEngine
         }
 
         public EmissionModule emission { get { return new EmissionModule(this); } }
-        public bool isPlaying { get { return m_IsPlaying; } }
 
         public void Play()
         {
-            m_IsPlaying = true;
             var burst = new Particle[burstCount];
             for (int i = 0; i < burstCount; i++)
                 burst[i].position = transform.position + new Vector3(Random.Range(-0.5f, 0.5f), Random.Range(0f, 1f), 0f);
@@ -56,7 +53,8 @@ namespace UnityEngine
             m_Particles = all;
         }
 
-        public void Stop() { m_IsPlaying = false; }
+        // Play emits its whole burst at once, so there is nothing to stop.
+        public void Stop() { }
         public void Clear() { m_Particles = new Particle[0]; }
 
         public int GetParticles(Particle[] particles)

@@ -141,7 +141,6 @@ namespace UnityEngine
     public sealed class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
@@ -239,7 +238,6 @@ namespace UnityEngine
                         touching[(own, other)] = new Collision2D
                         {
                             collider = other,
-                            otherCollider = own,
                             relativeVelocity = velocity,
                             contacts = new[] { new ContactPoint2D { point = box.center - normal * box.Radius(normal), normal = normal } },
                         };
@@ -264,7 +262,6 @@ namespace UnityEngine
             var seenByOther = new Collision2D
             {
                 collider = pair.Item1,
-                otherCollider = pair.Item2,
                 relativeVelocity = -seenByBody.relativeVelocity,
                 contacts = new[] { new ContactPoint2D { point = seenByBody.contacts[0].point, normal = -seenByBody.contacts[0].normal } },
             };

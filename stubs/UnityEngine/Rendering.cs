@@ -82,7 +82,7 @@ namespace UnityEngine
         public Sprite(string name, float width, float height)
         {
             this.name = name;
-            m_Bounds = new Bounds(Vector3.zero, new Vector3(width, height, 0f));
+            m_Bounds = new Bounds { size = new Vector3(width, height, 0f) };
         }
 
         public Bounds bounds { get { return m_Bounds; } }

@@ -4,7 +4,6 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name { get; internal set; }
         public int buildIndex { get; internal set; }
     }
 
@@ -12,6 +11,6 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(string sceneName) { Engine.RequestSceneLoad(Engine.SceneIndex(sceneName)); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestSceneLoad(sceneBuildIndex); }
-        public static Scene GetActiveScene() { return new Scene { name = Engine.SceneName(Engine.ActiveScene), buildIndex = Engine.ActiveScene }; }
+        public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.ActiveScene }; }
     }
 }

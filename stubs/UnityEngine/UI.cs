@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate listener) { m_Listeners.Add(listener); }
         protected void Remove(Delegate listener) { m_Listeners.Remove(listener); }
-        public void RemoveAllListeners() { m_Listeners.Clear(); }
 
         protected T[] Listeners<T>() where T : Delegate { return m_Listeners.ConvertAll(d => (T)d).ToArray(); }
     }
@@ -51,7 +50,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public Vector2 position;
     }
 
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }

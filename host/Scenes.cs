@@ -205,13 +205,14 @@ namespace Host
                 foreach (SfxManager.SfxAudioId id in Enum.GetValues(typeof(SfxManager.SfxAudioId)))
                 {
                     if (id == SfxManager.SfxAudioId.NONE) continue;
-                    // The waterfall's loop is moved to each new waterfall by its controller.
                     bool waterfall = id == SfxManager.SfxAudioId.WATERFALL;
-                    GameObject effect = Obj(id.ToString(), sfx.transform, waterfall ? new[] { typeof(SfxAudio), typeof(WaterfallSFXController) } : new[] { typeof(SfxAudio) });
+                    GameObject effect = Obj(id.ToString(), sfx.transform, typeof(SfxAudio));
                     SfxAudio audio = effect.GetComponent<SfxAudio>();
                     audio.id = id;
                     audio.audioSource = Audio(effect, id.ToString().Substring(0, 1) + id.ToString().Substring(1).ToLowerInvariant(), waterfall ? 3f : 0.5f, waterfall);
                     audio.audioClips = new[] { audio.audioSource.clip };
+                    // The waterfall's loop is moved to each new waterfall by its controller.
+                    if (waterfall) effect.AddComponent<WaterfallSFXController>();
                     effects.Add(audio);
                 }
                 sfx.GetComponent<SfxManager>().sfxList = effects.ToArray();

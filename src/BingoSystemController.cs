@@ -77,12 +77,22 @@ public class BingoSystemController : MonoBehaviour
         }
         else
         {
-            using (FileStream file = new FileStream(Application.persistentDataPath + BINGO_CARD_SAVE_PATH, FileMode.Open))
+            try
             {
-                BinaryFormatter formatter = new BinaryFormatter();
-                // The binder limits which types the formatter may create while reading the save.
-                formatter.Binder = new BingoCardBinder();
-                currentCard = (BingoCard)formatter.Deserialize(file);
+                using (FileStream file = new FileStream(Application.persistentDataPath + BINGO_CARD_SAVE_PATH, FileMode.Open))
+                {
+                    BinaryFormatter formatter = new BinaryFormatter();
+                    // The binder limits which types the formatter may create while reading the save.
+                    formatter.Binder = new BingoCardBinder();
+                    currentCard = (BingoCard)formatter.Deserialize(file);
+                }
+            }
+            catch (System.Exception exception)
+            {
+                // A save that can't be read back is refused and replaced by a new easy card.
+                Debug.LogWarning(exception.Message);
+                File.Delete(Application.persistentDataPath + BINGO_CARD_SAVE_PATH);
+                LoadCard();
             }
         }
     }

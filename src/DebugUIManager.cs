@@ -13,14 +13,14 @@ public class DebugUIManager : MonoBehaviour {
 
 	public void Print(string text)
 	{
-		// Replaces the whole log, so each Print discards earlier lines; Append re-prints the old
+		// Replaces the whole log, so each Print discards earlier lines; Append adds to the old
 		// text to keep them.
 		debugText.text = GetTimeStamp() + text;
 	}
 
 	public void Append(string text)
 	{
-		Print(debugText.text + "\n" + GetTimeStamp() + text);
+		debugText.text = debugText.text + "\n" + GetTimeStamp() + text;
 	}
 
 	public void Clear()

@@ -2465,6 +2465,11 @@ public class Mountain {
 				
 		}
 
+		// The spring, sign and flag were instantiated, not pooled, so they are destroyed.
+		if (spring != null) Object.Destroy(spring);
+		if (mountainSign != null) Object.Destroy(mountainSign.gameObject);
+		if (flagPole != null) Object.Destroy(flagPole.gameObject);
+
 	}
 
 	/// <summary>

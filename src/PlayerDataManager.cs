@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Analytics;
 
@@ -191,13 +192,14 @@ public class PlayerDataManager : MonoBehaviour
             }
             else {
                 string dateTimeString = PlayerPrefs.GetString ("LastTimeGiftBoxWasClaimed");
-                // Parses with the current culture, matching the culture-dependent ToString used in
-                // the setter.
-                return DateTime.Parse (dateTimeString);
+                // The setter writes the round-trip form, which no device language or region changes;
+                // a claim saved before it holds the current culture's form.
+                DateTime claimTime;
+                return DateTime.TryParseExact (dateTimeString, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out claimTime) ? claimTime : DateTime.Parse (dateTimeString);
             }
         }
         set {
-            PlayerPrefs.SetString ("LastTimeGiftBoxWasClaimed", value.ToString ());
+            PlayerPrefs.SetString ("LastTimeGiftBoxWasClaimed", value.ToString ("o", CultureInfo.InvariantCulture));
             PlayerPrefs.Save ();
         }
     }

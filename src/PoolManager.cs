@@ -60,6 +60,7 @@ class PoolManager
         smallDirtPatchPool.Clear ();
         bigDirtPatchPool.Clear ();
         smallCarrotPool.Clear ();
+        propPool.Clear ();
         // Cached carrot controllers are dropped together with their pools, so entries never point
         // at objects outside the pools.
         cachedComponents.Clear ();

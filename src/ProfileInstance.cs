@@ -44,9 +44,8 @@ public class ProfileInstance : MonoBehaviour
 
         if (scores.ContainsKey(CurrentPlayerName))
         {
-            // Compares against the current player's last score, not the stored best, so a lower
-            // score can still replace the stored entry after a higher one.
-            if (score > CurrentPlayer.Value)
+            // Compares against the stored best, so a lower score never replaces it.
+            if (score > scores[CurrentPlayerName])
             {
                 scores.Remove(CurrentPlayerName);
                 scores.Add(CurrentPlayerName, score);

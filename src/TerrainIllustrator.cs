@@ -187,7 +187,7 @@ public class TerrainIllustrator : MonoBehaviour
 				angle = (Mathf.PI / 4) * sign;
 
 			}
-			else if (i <= numPoints - 1)
+			else if (i >= numPoints - 2)
 			{ // if the point is on the top right corner
 				angle = -1.13446f;
 			}

@@ -54,8 +54,8 @@ public class TutorialUIController : MonoBehaviour, IUIController
         switch (State)
         {
             case TutorialState.IDLE:
-                // gotButtonDown is only ever set here, so Update starts a hold at most once per
-                // instance.
+                // gotButtonDown is cleared when the tutorial starts again, so Update starts one
+                // hold per try.
                 if (Input.GetButton("Fire1") && !gotButtonDown)
                 {
                     gotButtonDown = true;
@@ -74,6 +74,7 @@ public class TutorialUIController : MonoBehaviour, IUIController
     public void PlayTutorial()
     {
         gameObject.SetActive(true);
+        gotButtonDown = false;
         State = TutorialState.IDLE;
     }
 

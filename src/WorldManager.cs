@@ -408,7 +408,7 @@ public class WorldManager : MonoBehaviour
         {
             // The clamp keeps the index on the last generated mountain if the platform belongs to
             // none ahead.
-            ArrayIndexOfCurrentMountainInPlay = Mathf.Clamp(++ArrayIndexOfCurrentMountainInPlay, 0, mountains.Count - 1);
+            ArrayIndexOfCurrentMountainInPlay = Mathf.Clamp(ArrayIndexOfCurrentMountainInPlay + 1, 0, mountains.Count - 1);
             OnNewMountainInPlay();
         }
 

@@ -78,8 +78,17 @@ namespace Tests
                 using (var file = File.Create(Path.Combine(play.Data, "bingo.txt")))
                     new BinaryFormatter().Serialize(file, new System.Collections.ArrayList { "not a card" });
                 play.Restart();
-                play.ExpectErrors = true;
                 Assert.Contains("Unexpected type in bingo save: System.Collections.ArrayList", play.Launched());
+
+                // A refused or corrupt save gives way to a new card, which the next launch reads back.
+                File.WriteAllText(Path.Combine(play.Data, "bingo.txt"), "corrupt");
+                play.Restart();
+                Assert.Contains("End of Stream", play.Launched());
+                BingoCard card = BingoSystemController.instance.CurrentCard;
+                Assert.All(card.Tiles, Assert.NotNull);
+                play.Restart();
+                play.Launched();
+                for (int i = 0; i < 9; i++) Assert.True(card.Tiles[i] == BingoSystemController.instance.CurrentCard.Tiles[i]);
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 namespace Tests
@@ -27,9 +28,24 @@ namespace Tests
 
                 play.Do("run 301");
                 Assert.True(gift.giftButton.interactable);
-                play.Do("click GiftButton", "run 0.1");
-                Assert.Equal(carrots + 200, PlayerDataManager.Instance.Carrots);
-                AssertCountdown(10, gift.timerText.text);
+                // Claimed in one region and read back in another, the claim time holds.
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    play.Do("click GiftButton", "run 0.1");
+                    Assert.Equal(carrots + 200, PlayerDataManager.Instance.Carrots);
+                    AssertCountdown(10, gift.timerText.text);
+                    CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                    play.Restart();
+                    play.Launched();
+                    Assert.False(GiftManager.Instance.giftButton.interactable);
+                    Assert.StartsWith("09:", GiftManager.Instance.timerText.text);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
             }
         }
     }

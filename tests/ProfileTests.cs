@@ -32,6 +32,12 @@ namespace Tests
                 play.Do("type ProfileNameField bo", "click SubmitButton");
                 Assert.Equal("1. bo's Best: 0m", profile.gameOverText.text);
                 Assert.Equal("1. ana - " + best + "m", profile.leaderboardText.text);
+
+                // A high score, a lower one, then one between them: the high one stays the best.
+                profile.SetCurrentPlayerScore(best + 10);
+                profile.SetCurrentPlayerScore(0);
+                profile.SetCurrentPlayerScore(best + 5);
+                Assert.Equal(best + 10, profile.GetScores()["bo"]);
             }
         }
     }

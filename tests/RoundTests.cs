@@ -43,6 +43,12 @@ namespace Tests
                 Assert.Equal(hops + 2, player.NumHops);
                 Assert.Equal(0, player.NumSuperHops);
                 Assert.Equal(player.Score.ToString(), UIManager.Instance.inGameUI.scoreText.text);
+
+                // A landing off the newest mountain keeps that mountain in play.
+                WorldManager world = WorldManager.Instance;
+                world.ArrayIndexOfCurrentMountainInPlay = mountains.Count - 1;
+                world.OnBunnyLandedOnPlatform(first.StartingPlatform);
+                Assert.Same(mountains[2], world.CurrentMountainInPlay);
             }
         }
 

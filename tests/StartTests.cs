@@ -42,6 +42,9 @@ namespace Tests
                 Assert.True(GameManager.Instance.IsTutorialActive);
                 Assert.False(PlayerDataManager.Instance.TutorialCompleted);
                 Assert.Equal(start, PlayerController.instance.Transform.position);
+                play.Do("press", "run 0.1");
+                Assert.Equal(TutorialUIController.TutorialState.HOLDING, UIManager.Instance.tutorialUI.State);
+                play.Do("release", "run 1");
 
                 play.PassTutorial();
                 Assert.True(PlayerDataManager.Instance.TutorialCompleted);

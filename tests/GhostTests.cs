@@ -103,11 +103,12 @@ namespace Tests
                 Assert.Throws<InvalidOperationException>(() => recording.GetRecordedData());
                 recording.Stop();
                 Assert.False(recording.isRecording);
-                play.Do("run 0.05");
 
+                // Right after Stop, the data holds the end and what was sent in the same frame.
                 EventEntry[] entries = EventEntry.FromByteArray(recording.GetRecordedData());
                 Assert.Equal(new[] { "begin", "coins", "end" }, Array.ConvertAll(entries, e => e.eventName));
                 Assert.Equal(3, entries[1].valueInt);
+                play.Do("run 0.05");
 
                 // A new session forgets the old one's types.
                 recording.Start();
@@ -186,6 +187,19 @@ namespace Tests
                 play.Do("run 0.05");
                 EventEntry carrotEvent = Array.Find(EventEntry.FromByteArray(GhostManager.recording.GetRecordedData()), e => e.eventName == "carrot");
                 Assert.Equal(2.0, carrotEvent.valueDouble);
+
+                // Touched with no session, it is still collected once and goes (before the splash's scene load).
+                var late = new GameObject("Late", typeof(BoxCollider2D), typeof(SimpleCollector));
+                late.GetComponent<BoxCollider2D>().isTrigger = true;
+                late.GetComponent<SimpleCollector>().eventName = "carrot";
+                int lateCollected = 0;
+                late.GetComponent<SimpleCollector>().Collected.AddListener((name, value) => lateCollected++);
+                late.transform.position = new Vector3(200f, 0f, 0f);
+                bunny.transform.position = new Vector3(200f, 0.5f, 0f);
+                play.ExpectErrors = true;
+                Assert.Contains("session is not active", play.Do("run 0.2"));
+                Assert.Equal(1, lateCollected);
+                Assert.True(late == null);
             }
         }
     }

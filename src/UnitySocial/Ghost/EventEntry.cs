@@ -330,7 +330,7 @@ namespace UnitySocial.Ghost
 					}
 
 					// check if count doesn't exceeds byte range
-					if (keys.Count >= 255)
+					if (keys.Count > 256)
 						throw new System.InvalidOperationException("Recorded data can hold only up to 256 unique events names.");
 
 					// we have all the event types, we need to fix their order

@@ -215,9 +215,14 @@ namespace UnitySocial.Ghost
 			// been activated.
 			ThrowIfNoActiveOrRequestedSession();
 
-			// "end" goes through the cache, so it is flushed with the current time in the next
-			// LateUpdate.
+			// "end" and the entries cached this frame are flushed now with the current time, so
+			// GetRecordedData right after Stop holds them, also for a session not yet activated.
 			m_CacheEntries.Add(EventEntry.Create(m_CurrentTime, "end"));
+			for (int i = 0; i < m_CacheEntries.Count; i++)
+			{
+				m_EventEntries.Add(m_CacheEntries[i].UpdateTime(m_CurrentTime));
+			}
+			m_CacheEntries.Clear();
 
 			m_RequestedActiveSessionToStart = false;
 			m_RequestedActiveSessionToEnd = true;

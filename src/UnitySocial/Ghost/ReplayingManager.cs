@@ -93,10 +93,12 @@ namespace UnitySocial.Ghost
 		/// </summary>
 		void IReplayingManager.Reset()
 		{
-			// Clears only the main list; the stream tables stay until the next Load.
+			// Clears the main list and the stream tables, so nothing is replayed until the next Load.
 			ThrowIfActiveSession();
 
 			m_EventEntries.Clear();
+			m_StreamableEventsKeys.Clear();
+			m_StreamableEvents.Clear();
 		}
 
 		/// <summary>

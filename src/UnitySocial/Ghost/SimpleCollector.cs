@@ -29,9 +29,15 @@ namespace UnitySocial.Ghost
 			// cannot be collected twice.
 			if (other.gameObject.CompareTag("Player"))
 			{
-				OnCollected();
-
-				Destroy(gameObject);
+				// Destroyed even when the recording refuses the event, so it is collected once.
+				try
+				{
+					OnCollected();
+				}
+				finally
+				{
+					Destroy(gameObject);
+				}
 			}
 		}
 
@@ -39,9 +45,15 @@ namespace UnitySocial.Ghost
 		{
 			if (other.gameObject.CompareTag("Player"))
 			{
-				OnCollected();
-
-				Destroy(gameObject);
+				// Destroyed even when the recording refuses the event, so it is collected once.
+				try
+				{
+					OnCollected();
+				}
+				finally
+				{
+					Destroy(gameObject);
+				}
 			}
 		}
 

@@ -1555,7 +1555,7 @@ public class Mountain {
 
 			ParticleSystem.EmissionModule emission = bigCarrot.GetComponentInChildren<BigCarrotController>().ConfettiParticleSystem.emission;
 			// Confetti emission is tied to the auto-tune value so busy effects can be scaled down.
-			emission.rateOverTime = (float)UnityAutoTuneManager.Instance.CarrotParticleSystemRate;					
+			emission.rateOverTime = UnityAutoTuneManager.Instance.CarrotParticleSystemRate;					
 
 		}
 
@@ -2368,7 +2368,7 @@ public class Mountain {
 	/// <param name="toPosition">To position.</param>
 	private Vector3 CalculateBunnyVelocityBetweenPlatforms(Vector3 fromPosition, Vector3 toPosition, out float durationOfJump) {
 
-		float INCLINE = (float)PlayerController.instance.BASE_JUMP_VELOCITY.y / (float)PlayerController.instance.BASE_JUMP_VELOCITY.x;
+		float INCLINE = PlayerController.instance.BASE_JUMP_VELOCITY.y / PlayerController.instance.BASE_JUMP_VELOCITY.x;
 		// Constraining the velocity to the jump's fixed incline leaves one unknown: solving Δy =
 		// k·Δx + ½g·t² gives t = √(2(Δy − kΔx)/g). With negative g this is real only when the
 		// target lies below the incline line.

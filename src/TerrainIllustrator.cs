@@ -195,7 +195,7 @@ public class TerrainIllustrator : MonoBehaviour
 			for (int j = 0; j < layers.Length; j++)
 			{
 				// Get the linear and z-parallax multiplier
-				float m = (((int)mountain.Type == (int)Mountain.MountainType.Normal && j > 2) || mountain.Type == Mountain.MountainType.Initial) && Mathf.Abs(ordinates[i] - peakOrdinate) <= 0.01f ? 0.25f : 1f;
+				float m = ((mountain.Type == Mountain.MountainType.Normal && j > 2) || mountain.Type == Mountain.MountainType.Initial) && Mathf.Abs(ordinates[i] - peakOrdinate) <= 0.01f ? 0.25f : 1f;
 
 				// Calculate the abscissa
 				float x = point.x + Mathf.Tan(angle * m) * layers[j].depth;

@@ -122,7 +122,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 		switch(popup.name)
 		{
 			case "TrajectoryPopup":
-				if(PlayerDataManager.Instance.Carrots < 50)
+				if(PlayerDataManager.Instance.Carrots < GameManager.TRAJECTORY_PRICE)
 				{
 					HidePopup();
 					ShowPopup(getCarrotsPopup.gameObject);
@@ -131,7 +131,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 				else GameManager.Instance.OnTrajectoryBoostPurchased();
 				break;
 			case "HeadstartPopup":
-				if(PlayerDataManager.Instance.Carrots < 50)
+				if(PlayerDataManager.Instance.Carrots < GameManager.HEADSTART_PRICE)
 				{
 					HidePopup();
 					ShowPopup(getCarrotsPopup.gameObject);

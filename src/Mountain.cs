@@ -2396,9 +2396,9 @@ public class Mountain {
 		Vector3 fromPosition = fromPlatform.transform.position;
 		// Both points are raised by 0.971 so the solve uses the bunny's height above each
 		// platform, not the platform center.
-		fromPosition.y += 0.971f;
+		fromPosition.y += PlayerController.HEIGHT_ABOVE_PLATFORM;
 		Vector3 toPosition = toPlatform.transform.position;
-		toPosition.y += 0.971f;
+		toPosition.y += PlayerController.HEIGHT_ABOVE_PLATFORM;
 		
 		return CalculateBunnyVelocityBetweenPlatforms(fromPosition, toPosition, out durationOfJump);
 

@@ -204,7 +204,7 @@ public class BingoCard
             // one card rarely repeats a tile.
             int newConditionIndex;
             BingoCondition condition;
-            int conditionValueIndex;
+            int conditionValue;
             BunniesManager.BunnyId? bunny = null;
 
             // Let's determine the conditions. Make sure it wasn't already used
@@ -262,21 +262,21 @@ public class BingoCard
 
 
             // Let's determine the value of this condition
-            conditionValueIndex = -1;
+            conditionValue = -1;
 
-            // Buy tiles keep value index -1; they are checked only by ownership of their bunny.
+            // Buy tiles keep value -1; they are checked only by ownership of their bunny.
             if (condition != BingoCondition.Buy)
             {
                 List<int> conditionValues = dictionaryOfConditions[condition];
                 int index = Random.Range(0, conditionValues.Count);
                 // The stored value is the threshold itself, for example 30 hops on Easy, not a
                 // position in the list.
-                conditionValueIndex = conditionValues[index];
+                conditionValue = conditionValues[index];
                 conditionValues.RemoveAt(index);
             }
 
             // Creates the bingo tile
-            BingoTile bingoTile = new BingoTile(bunny, condition, conditionValueIndex);
+            BingoTile bingoTile = new BingoTile(bunny, condition, conditionValue);
 
             // Add this tile to the list
             tiles[i] = bingoTile;

@@ -148,7 +148,6 @@ public class Mountain {
 	static Mountain() {
 
 		// Get references to the biggest constants.
-		GameObject bigCarrotPrefab = WorldManager.Instance.smallCarrotPrefab;
 		GameObject bushPrefab = WorldManager.Instance.bushPrefab;
 		GameObject grass1Prefab = WorldManager.Instance.grass1Prefab;
 		GameObject grass2Prefab = WorldManager.Instance.grass2Prefab;
@@ -707,7 +706,7 @@ public class Mountain {
 
 		// Anchoring the upper-right corner at leftAnchor with a 90 degree angle hangs the wall
 		// below and to the left of the anchor.
-		GeneratePlatform(WATERFALL_PIT_SIDE_PLATFORM_LENGTH, MAX_WATERFALL_SIDE_DIRT_PATCH_ANGLE, leftAnchor, PlatformCorner.UpperRight);
+		GeneratePlatform(WATERFALL_PIT_SIDE_PLATFORM_LENGTH, 90f, leftAnchor, PlatformCorner.UpperRight);
 		GeneratePlatform(4.2f, 50f, GetCornerOfPlatform(LastGeneratedPlatform, PlatformCorner.UpperRight), PlatformCorner.UpperLeft);
 		peakPlatform = GeneratePlatform(6f, 0f, GetCornerOfPlatform(LastGeneratedPlatform, PlatformCorner.UpperRight), PlatformCorner.UpperLeft);
 		PlantCarrot(peakPlatform, false);
@@ -846,7 +845,7 @@ public class Mountain {
 		} else {
 
 			// Platform that is on the side of the waterfall pit.
-			GeneratePlatform(WATERFALL_PIT_SIDE_PLATFORM_LENGTH, MAX_WATERFALL_SIDE_DIRT_PATCH_ANGLE, leftAnchor, PlatformCorner.UpperRight);
+			GeneratePlatform(WATERFALL_PIT_SIDE_PLATFORM_LENGTH, 90f, leftAnchor, PlatformCorner.UpperRight);
 
 			// Starting platform.
 			GeneratePlatform(GetRandomWaterfallPlatformLength(), 0f, GetCornerOfPlatform(LastGeneratedPlatform, PlatformCorner.UpperRight), PlatformCorner.UpperLeft);	
@@ -1206,11 +1205,10 @@ public class Mountain {
 	public static float GetCorrectedAngleOfSegment(GameObject segment) {
 	
 		float angle = segment.transform.rotation.eulerAngles.z;
-		// This maps 0 to 360 onto −180 to 180, for example 310 becomes −50; the subtraction reuses
-		// the dirt-patch constant of 360.
+		// This maps 0 to 360 onto −180 to 180, for example 310 becomes −50.
 		if (angle > 180f) {
 		
-			angle -= MAX_DIRT_PATCH_PAIR_ANGLE;
+			angle -= 360f;
 		
 		}
 		return angle;
@@ -1352,7 +1350,7 @@ public class Mountain {
 			if (Random.Range(0f, 1f) <= 0.5f) {
 			
 				// Determine the kind of decoration we are inserting.
-				if (Random.Range(0f, 1f) <= DECORATION_OFFSET_FROM_EDGES && currentX + BUSH_WIDTH + padding < terminatingX) {
+				if (Random.Range(0f, 1f) <= 0.2f && currentX + BUSH_WIDTH + padding < terminatingX) {
 				
 					// Bush
 					GameObject bush = PoolManager.instance.GetPoolableObject(PoolableObjectId.Bush);
@@ -1970,7 +1968,7 @@ public class Mountain {
 		// above the terrain.
 		float rayY = GetCornerOfPlatform(PeakPlatform, PlatformCorner.UpperRight).y + 2f;
 		float dirtPatchDepth = 1.4f;
-		dirtPatchDepth += Random.Range(0f, CHANCE_OF_PROP); // Add some extra as an offset in case of a prop.
+		dirtPatchDepth += Random.Range(0f, 0.1f); // Add some extra as an offset in case of a prop.
 		RaycastHit2D[] raycastResults = new RaycastHit2D[1];
 		LayerMask layerMask = LayerMask.GetMask("Ground");
 		float currentX = startX;

@@ -20,11 +20,13 @@ namespace Tests
                 Hops.HopToEndOfMountain(play);
                 score = PlayerController.instance.Score;
                 play.Do(Hops.HoldIntoWaterfall(), "run 2.5", "click CancelContinueButton");
+                // Taken before a bingo card the round completes pays its reward.
+                int earned = PlayerDataManager.Instance.Carrots - carrots;
                 play.ToGameOver();
                 GameOverUIController gameOver = UIManager.Instance.gameOverUI;
                 Assert.True(gameOver.gameObject.activeSelf);
                 Assert.Equal(score.ToString(), gameOver.scoreText.text);
-                Assert.Equal((PlayerDataManager.Instance.Carrots - carrots).ToString(), gameOver.carrotsText.text);
+                Assert.Equal(earned.ToString(), gameOver.carrotsText.text);
                 Assert.Equal(score.ToString(), gameOver.highscoreText.text);
                 Assert.True(gameOver.newHighscoreImage.gameObject.activeSelf);
                 Assert.Contains("Highscore\tint\t" + score, File.ReadAllText(Path.Combine(play.Data, "PlayerPrefs.txt")));

@@ -27,7 +27,7 @@ namespace Tests
                 Assert.Equal("x 2", UIManager.Instance.inGameUI.multiplierText.text);
 
                 // Past this mountain's peak the next one is generated and the hill behind is recycled.
-                for (int hop = 0; hop < 30 && player.Transform.position.x <= first.PeakPlatform.transform.position.x; hop++)
+                for (int hop = 0; hop < 30 && player.Transform.position.x <= Mountain.GetCornerOfPlatform(first.PeakPlatform, PlatformCorner.UpperRight).x; hop++)
                     play.Do(Hops.HoldOnto(Hops.FlatAhead()[0]), "run 2.5");
                 List<Mountain> mountains = WorldManager.Instance.Mountains;
                 Assert.Equal(3, mountains.Count);

@@ -29,15 +29,10 @@ namespace UnitySocial.Ghost
 			// cannot be collected twice.
 			if (other.gameObject.CompareTag("Player"))
 			{
-				// Destroyed even when the recording refuses the event, so it is collected once.
-				try
-				{
-					OnCollected();
-				}
-				finally
-				{
-					Destroy(gameObject);
-				}
+				// Destroy waits for the end of the frame, so marked first the item goes even when the
+				// recording refuses the event, and it is collected once.
+				Destroy(gameObject);
+				OnCollected();
 			}
 		}
 
@@ -45,15 +40,10 @@ namespace UnitySocial.Ghost
 		{
 			if (other.gameObject.CompareTag("Player"))
 			{
-				// Destroyed even when the recording refuses the event, so it is collected once.
-				try
-				{
-					OnCollected();
-				}
-				finally
-				{
-					Destroy(gameObject);
-				}
+				// Destroy waits for the end of the frame, so marked first the item goes even when the
+				// recording refuses the event, and it is collected once.
+				Destroy(gameObject);
+				OnCollected();
 			}
 		}
 

@@ -126,7 +126,7 @@ namespace Host
         void Click(string name)
         {
             Button button = Active<Button>(name);
-            if (button == null || !button.interactable || Kit.IsCovered(button.gameObject))
+            if (button == null || !Kit.IsClickable(button))
             {
                 output.WriteLine("no button '" + name + "' to click on the screen");
                 return;
@@ -237,7 +237,7 @@ namespace Host
                 InputField field = child.GetComponent<InputField>();
                 if (label != null && label.text.Length > 0) text.AppendLine("  " + childPath + ": " + label.text);
                 if (field != null) text.AppendLine("  " + childPath + " (input field): \"" + field.text + "\"");
-                if (button != null && button.interactable && !Kit.IsCovered(child.gameObject)) buttons.Add("[" + child.name + "]");
+                if (button != null && Kit.IsClickable(button)) buttons.Add("[" + child.name + "]");
                 else if (image != null && image.sprite != null) text.AppendLine("  " + childPath + " <" + image.sprite.name + ">");
                 Describe(child, childPath + "/", text, buttons);
             }
